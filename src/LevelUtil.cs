@@ -42,7 +42,7 @@ public class LevelUtil : MonoBehaviour, ADListener
 	/// <summary>
 	/// Frees memory before loading, and remembers the progress image for the bar.
 	/// </summary>
-	public void LoadScene( string name, Image loadingProgressImage )
+	public void LoadScene( string name, Image loadingProgressImage = null )
 	{
         System.GC.Collect();
         Resources.UnloadUnusedAssets();

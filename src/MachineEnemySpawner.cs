@@ -66,7 +66,7 @@ public class MachineEnemySpawner : MachineSpawner
                 machineObject.SetActive(true);
 
                 EnemySoldier enemy = machineObject.GetComponent<EnemySoldier>();
-                enemy.Reuse();
+                enemy.Reuse(null);
 
                 machineObject.transform.position = position;
                 return machineObject;
@@ -89,9 +89,7 @@ public class MachineEnemySpawner : MachineSpawner
 
         foreach (GameObject machineObject in machineObjectPool)
         {
-            // This stops at the first inactive object instead of skipping it, so active machines
-            // later in the pool are not saved.
-            if (!machineObject.activeSelf) break;
+            if (!machineObject.activeSelf) continue;
 
             EnemySoldier enemySolder = machineObject.GetComponent<EnemySoldier>();
             enemySolder.Hibernate();

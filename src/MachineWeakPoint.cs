@@ -12,7 +12,7 @@ public class MachineWeakPoint : HitBehavior {
 	public override void GotHit (int damage, Vector3 hitPosition, bool hitByRPG) {
 		// The lookup runs on every hit, and a missing MachineHealth would throw.
 		MachineHealth machine = gameObject.GetComponentInParent<MachineHealth> ();
-		machine.GotHitWeakPoint (damage, hitPosition, hitByRPG);
+		machine.GotHitWeakPoint (damage * damageWeight, hitPosition, hitByRPG);
 	}
 
 	public override GameObject GetAttahcedGameObject () {

@@ -235,8 +235,7 @@ public class MessagePanel : MonoBehaviour
         centerButton.SetActive(false);
         leftButtonFunc            = func;
         leftButton.GetComponentInChildren<Text>().text  = title;
-        // AddListener adds to any earlier listeners, so each reuse of the panel adds another
-        // listener to this button. One click can then run the handler several times.
+        leftButton.GetComponent<Button>().onClick.RemoveAllListeners();
         leftButton.GetComponent<Button>().onClick.AddListener(() => { LeftButtonClicked(); });
     }
 
@@ -250,6 +249,7 @@ public class MessagePanel : MonoBehaviour
         centerButton.SetActive(false);
         rightButtonFunc = func;
         rightButton.GetComponentInChildren<Text>().text = title;
+        rightButton.GetComponent<Button>().onClick.RemoveAllListeners();
         rightButton.GetComponent<Button>().onClick.AddListener(() => { RightButtonClicked(); });
     }
 
@@ -264,6 +264,7 @@ public class MessagePanel : MonoBehaviour
         centerButton.SetActive(true);
         centerButtonFunc    = func;
         centerButton.GetComponentInChildren<Text>().text    = title;
+        centerButton.GetComponent<Button>().onClick.RemoveAllListeners();
         centerButton.GetComponent<Button>().onClick.AddListener(() => { CenterButtonClicked(); });
     }
 
@@ -341,14 +342,17 @@ public class MessagePanel : MonoBehaviour
 
         firstButtonFunc = firstFunc;
         firstButton.GetComponentInChildren<Text>().text = firstTitle;
+        firstButton.GetComponent<Button>().onClick.RemoveAllListeners();
         firstButton.GetComponent<Button>().onClick.AddListener(() => { FirstButtonClicked(); });
 
         secondButtonFunc    = secondFunc;
         secondButton.GetComponentInChildren<Text>().text    = secondTitle;
+        secondButton.GetComponent<Button>().onClick.RemoveAllListeners();
         secondButton.GetComponent<Button>().onClick.AddListener(() => { SecondButtonClicked(); });
 
         thirdButtonFunc = thirdFunc;
         thirdButton.GetComponentInChildren<Text>().text = thirdTitle;
+        thirdButton.GetComponent<Button>().onClick.RemoveAllListeners();
         thirdButton.GetComponent<Button>().onClick.AddListener(() => { ThirdButtonClicked(); });
     }
 

@@ -220,6 +220,7 @@ public class ShopManager : BackButtonHandleBehavior, IAPListener, ADListener
 
             return;
         }
+        LevelUtil.instance.GetAdManager().ShowAd(false, this);
     }
 
     public void ShowNormalAd()

@@ -9,5 +9,6 @@ public class StartupManager : MonoBehaviour {
         while (!LocalizationManager.instance.GetIsReady()) {
             yield return null;
         }
+        LevelUtil.instance.LoadScene("A1_MainMenu");
     }
 }
