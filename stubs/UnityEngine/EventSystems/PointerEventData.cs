@@ -1,0 +1,12 @@
+// Stand-in for Unity's UnityEngine.EventSystems.PointerEventData, written for this project: the data of a
+// pointer event handed to the handler interfaces.
+namespace UnityEngine.EventSystems
+{
+    public class PointerEventData
+    {
+        public PointerEventData() { }
+
+        /// <summary>Screen position of the pointer, in pixels.</summary>
+        public Vector2 position { get; set; }
+    }
+}
