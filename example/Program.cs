@@ -10,7 +10,7 @@ using UnityEngine.UI;
 /// menu, then a second run that skips the guide. Each line is read from the game's own state. Exit
 /// code 0 when every step happened, 1 otherwise.
 /// </summary>
-internal static class Program {
+public static class Program {
     private const float Center = 0.5f;
 
     private static int Main() {
@@ -82,7 +82,7 @@ internal static class Program {
         PressGo();
     }
 
-    private static void PressGo() {
+    public static void PressGo() {
         Host.Step();
         Host.Click(Scenes.Find("Go"));
         Say("pressed Go on level " + LevelUtil.GetStartedLevel());
@@ -208,7 +208,7 @@ internal static class Program {
     }
 
     /// <summary>A live soldier that reached its spot and started its attack, if any.</summary>
-    private static EnemySoldier ReadyEnemy() {
+    public static EnemySoldier ReadyEnemy() {
         foreach (EnemySoldier soldier in UnityEngine.Object.FindObjectsOfType<EnemySoldier>()) {
             if (soldier.IsShootStarted() && soldier.GetComponent<EnemyHealth>().GetCurrentHealth() > 0) {
                 return soldier;
@@ -221,7 +221,7 @@ internal static class Program {
     /// Drags (over 0.4 s, so it is no tap) until the crosshair sits where the camera's line to the
     /// point crosses the crosshair's depth: TouchController moves it one unit per 50 px at speed 3.
     /// </summary>
-    private static void AimAt(Vector3 point) {
+    public static void AimAt(Vector3 point) {
         Vector3 camera = Camera.main.transform.position;
         Vector3 crosshair = UnityEngine.Object.FindObjectOfType<CrosshairMovement>().transform.position;
         Vector3 target = camera + (point - camera) * ((crosshair.z - camera.z) / (point.z - camera.z));
@@ -238,7 +238,7 @@ internal static class Program {
     }
 
     /// <summary>A tap: pressed and released within 0.3 s without moving.</summary>
-    private static void Tap() {
+    public static void Tap() {
         Host.PointerDown(ScreenX(Center), ScreenY(Center));
         Host.Step();
         Host.PointerUp();
@@ -247,14 +247,14 @@ internal static class Program {
 
     // ---- Helpers.
 
-    private static void WaitScene(string name, float seconds) {
+    public static void WaitScene(string name, float seconds) {
         WaitFor("scene " + name, () => Host.SceneName == name, seconds);
         Host.Step();
         Say("scene loaded: " + Host.SceneName);
     }
 
     /// <summary>Steps frames until done() or the time is up (then the step failed).</summary>
-    private static void WaitFor(string what, Func<bool> done, float seconds) {
+    public static void WaitFor(string what, Func<bool> done, float seconds) {
         for (float waited = 0; !done(); waited += Host.FrameTime) {
             if (waited > seconds) {
                 throw new StepFailed("no " + what + " after " + seconds + " s (scene " + Host.SceneName + ")");
@@ -263,7 +263,7 @@ internal static class Program {
         }
     }
 
-    private static T Get<T>(object target, string field) {
+    public static T Get<T>(object target, string field) {
         for (Type type = target.GetType(); type != null; type = type.BaseType) {
             FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             if (info != null) {
@@ -273,11 +273,11 @@ internal static class Program {
         throw new StepFailed("no field " + field + " in " + target.GetType().Name);
     }
 
-    private static float ScreenX(float viewport) {
+    public static float ScreenX(float viewport) {
         return viewport * Host.ScreenWidth;
     }
 
-    private static float ScreenY(float viewport) {
+    public static float ScreenY(float viewport) {
         return viewport * Host.ScreenHeight;
     }
 

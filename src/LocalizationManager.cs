@@ -46,7 +46,12 @@ public class LocalizationManager : MonoBehaviour {
         if (String.IsNullOrEmpty(jsonString)) {
             Debug.LogError("Cannot find localization file");
         } else {
-            var data = JsonUtility.FromJson<LocalizationData>(jsonString);
+            LocalizationData data = null;
+            try {
+                data = JsonUtility.FromJson<LocalizationData>(jsonString);
+            } catch (Exception e) {
+                Debug.LogError("Cannot read localization file: " + e.Message);
+            }
             if (data != null && data.items != null) {
                 foreach (LocalizationItem item in data.items) {
                     // A key repeated in the file keeps its last value.
