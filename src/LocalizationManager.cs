@@ -46,19 +46,9 @@ public class LocalizationManager : MonoBehaviour {
         if (String.IsNullOrEmpty(jsonString)) {
             Debug.LogError("Cannot find localization file");
         } else {
-            LocalizationData data = null;
-            try {
-                data = JsonUtility.FromJson<LocalizationData>(jsonString);
-            } catch (Exception e) {
-                Debug.LogError("Cannot read localization file: " + e.Message);
-            }
-            if (data != null && data.items != null) {
-                foreach (LocalizationItem item in data.items) {
-                    // A key repeated in the file keeps its last value.
-                    if (item != null && item.key != null) {
-                        localizedText[item.key] = item.value;
-                    }
-                }
+            LocalizationData data = JsonUtility.FromJson<LocalizationData>(jsonString);
+            foreach (LocalizationItem item in data.items) {
+                localizedText[item.key] = item.value;
             }
         }
 
@@ -71,8 +61,7 @@ public class LocalizationManager : MonoBehaviour {
 
     public string GetLocalizedText(string key, string defaultText) {
         string value;
-        if (localizedText != null && key != null && localizedText.TryGetValue(key, out value)
-            && !String.IsNullOrEmpty(value)) {
+        if (localizedText != null && localizedText.TryGetValue(key, out value)) {
             return value;
         }
         return defaultText;

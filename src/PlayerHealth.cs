@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// The player's health: enemy fire lowers it through Player, heart pickups restore it.
@@ -7,27 +6,16 @@ using UnityEngine.UI;
 public class PlayerHealth : MonoBehaviour {
     public int maxHealth = 100;
 
-    /// <summary>
-    /// Optional: filled by the remaining ratio.
-    /// </summary>
-    public Image healthBar;
-    /// <summary>
-    /// Optional: played on each hit.
-    /// </summary>
-    public AudioSource hitAudio;
-
     private bool isDead;
     private int currentHealth;
 
     void Awake() {
         currentHealth = maxHealth;
-        UpdateHealthBar();
     }
 
     public void Restore() {
         isDead = false;
         currentHealth = maxHealth;
-        UpdateHealthBar();
     }
 
     public void TakeDamage(int amount) {
@@ -41,11 +29,6 @@ public class PlayerHealth : MonoBehaviour {
             currentHealth = 0;
             isDead = true;
         }
-        UpdateHealthBar();
-
-        if (hitAudio != null) {
-            hitAudio.PlayOneShot(hitAudio.clip);
-        }
     }
 
     /// <summary>
@@ -56,7 +39,6 @@ public class PlayerHealth : MonoBehaviour {
             return;
         }
         currentHealth = maxHealth;
-        UpdateHealthBar();
     }
 
     public bool IsDead() {
@@ -68,11 +50,5 @@ public class PlayerHealth : MonoBehaviour {
     /// </summary>
     public int GetRemainHealthRatio() {
         return currentHealth * 100 / maxHealth;
-    }
-
-    private void UpdateHealthBar() {
-        if (healthBar != null) {
-            healthBar.fillAmount = (float)currentHealth / maxHealth;
-        }
     }
 }

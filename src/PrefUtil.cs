@@ -57,7 +57,7 @@ public class PrefUtil {
     /// 1 until a level is chosen or won.
     /// </summary>
     public int GetCurrentLevel() {
-        return GetInt(CURRENT_LEVEL, 1);
+        return PlayerPrefs.GetInt(CURRENT_LEVEL, 1);
     }
 
     public void SetCurrentLevel(int level) {
@@ -93,13 +93,13 @@ public class PrefUtil {
     }
 
     private int GetUnlockedLevel() {
-        return GetInt(UNLOCKED_LEVEL, 1);
+        return PlayerPrefs.GetInt(UNLOCKED_LEVEL, 1);
     }
 
     // Star coins
 
     public int GetTotalPoint() {
-        return GetInt(TOTAL_POINT, 0);
+        return PlayerPrefs.GetInt(TOTAL_POINT, 0);
     }
 
     public void SetTotalPoint(int point) {
@@ -109,7 +109,7 @@ public class PrefUtil {
     // Purchase: the "noads" product is both the no-ads purchase and the challenge-the-boss ticket.
 
     public bool IsNoAdsPurchased() {
-        return GetInt(NO_ADS_PURCHASED, 0) == 1;
+        return PlayerPrefs.GetInt(NO_ADS_PURCHASED, 0) == 1;
     }
 
     /// <summary>
@@ -171,15 +171,11 @@ public class PrefUtil {
     }
 
     private bool IsAdWatched(int level) {
-        return GetInt(AD_WATCHED_LEVEL + level, 0) == 1;
+        return PlayerPrefs.GetInt(AD_WATCHED_LEVEL + level, 0) == 1;
     }
 
     private bool IsLevelInList(string key, int level) {
-        string levels = PlayerPrefs.HasKey(key) ? PlayerPrefs.GetString(key) : null;
-        if (String.IsNullOrEmpty(levels)) {
-            return false;
-        }
-        foreach (string item in levels.Split(LEVEL_SEPARATORS, StringSplitOptions.RemoveEmptyEntries)) {
+        foreach (string item in PlayerPrefs.GetString(key).Split(LEVEL_SEPARATORS, StringSplitOptions.RemoveEmptyEntries)) {
             int listedLevel;
             if (int.TryParse(item, out listedLevel) && listedLevel == level) {
                 return true;
@@ -199,7 +195,7 @@ public class PrefUtil {
     }
 
     public int GetStreakRevivalCount() {
-        return GetInt(STREAK_REVIVAL_COUNT, DEFAULT_STREAK_REVIVAL_COUNT);
+        return PlayerPrefs.GetInt(STREAK_REVIVAL_COUNT, DEFAULT_STREAK_REVIVAL_COUNT);
     }
 
     public void SetRevivalAdSkippable(bool skippable) {
@@ -207,7 +203,7 @@ public class PrefUtil {
     }
 
     public bool IsRevivalAdSkippable() {
-        return GetInt(REVIVAL_AD_SKIPPABLE, 0) == 1;
+        return PlayerPrefs.GetInt(REVIVAL_AD_SKIPPABLE, 0) == 1;
     }
 
     /// <summary>
@@ -215,14 +211,14 @@ public class PrefUtil {
     /// not used up.
     /// </summary>
     public bool ShouldSupportRevivalChance(int streakFailCount, int streakRevivalCount) {
-        return streakFailCount >= GetInt(FAIL_COUNT_FOR_REVIVAL, DEFAULT_FAIL_COUNT_FOR_REVIVAL)
+        return streakFailCount >= PlayerPrefs.GetInt(FAIL_COUNT_FOR_REVIVAL, DEFAULT_FAIL_COUNT_FOR_REVIVAL)
             && streakRevivalCount < GetStreakRevivalCount();
     }
 
     // Flags and settings
 
     public bool IsGameControlGuideShown() {
-        return GetInt(GAME_CONTROL_GUIDE_SHOWN, 0) == 1;
+        return PlayerPrefs.GetInt(GAME_CONTROL_GUIDE_SHOWN, 0) == 1;
     }
 
     public void SetGameControlGuideShown() {
@@ -233,7 +229,7 @@ public class PrefUtil {
     /// True once ammunition has been loaded with star coins.
     /// </summary>
     public bool OnceLoadAmmunition() {
-        return GetInt(ONCE_LOAD_AMMUNITION, 0) == 1;
+        return PlayerPrefs.GetInt(ONCE_LOAD_AMMUNITION, 0) == 1;
     }
 
     public void SetOnceLoadAmmunition() {
@@ -244,14 +240,10 @@ public class PrefUtil {
     /// The drag speed chosen in the touch setting menu, 1 (slowest) to 5.
     /// </summary>
     public int GetUserDraggingSpeedFactor() {
-        return GetInt(USER_DRAGGING_SPEED_FACTOR, DEFAULT_USER_DRAGGING_SPEED_FACTOR);
+        return PlayerPrefs.GetInt(USER_DRAGGING_SPEED_FACTOR, DEFAULT_USER_DRAGGING_SPEED_FACTOR);
     }
 
     public void SetUserDraggingSpeedFactor(int speedFactor) {
         PlayerPrefs.SetInt(USER_DRAGGING_SPEED_FACTOR, speedFactor);
-    }
-
-    private int GetInt(string key, int defaultValue) {
-        return PlayerPrefs.HasKey(key) ? PlayerPrefs.GetInt(key) : defaultValue;
     }
 }

@@ -157,14 +157,13 @@ namespace UnityEngine.Purchasing
                 all.Add(new Product(definition, new ProductMetadata(price), true));
             }
             Store store = new Store(listener, new ProductCollection(all));
-            StoreRunner.Later(() => listener.OnInitialized(store, store));
+            Engine.Later(() => listener.OnInitialized(store, store));
         }
 
         internal static void ResetForHost()
         {
             hostPays = false;
             hostPrices.Clear();
-            StoreRunner.ResetForHost();
         }
     }
 
@@ -188,7 +187,7 @@ namespace UnityEngine.Purchasing
         public void InitiatePurchase(Product product)
         {
             bool pays = UnityPurchasing.hostPays;
-            StoreRunner.Later(() =>
+            Engine.Later(() =>
             {
                 if (!pays)
                 {
@@ -216,42 +215,7 @@ namespace UnityEngine.Purchasing
         public void RestoreTransactions(Action<bool> callback)
         {
             bool pays = UnityPurchasing.hostPays;
-            if (callback != null) StoreRunner.Later(() => callback(pays));
-        }
-    }
-
-    // Runs queued answers on a later frame of the engine's frame loop, from a hidden object kept
-    // across scene loads (recreated when it was destroyed).
-    internal class StoreRunner : MonoBehaviour
-    {
-        private static StoreRunner runner;
-        private static List<Action> waiting = new List<Action>(); // queued since the runner's last Update
-        private static List<Action> due = new List<Action>();     // run at the runner's next Update
-
-        internal static void Later(Action action)
-        {
-            if (runner == null)
-            {
-                GameObject go = Host.Create("UnityPurchasing (stand-in runner)");
-                Object.DontDestroyOnLoad(go);
-                runner = go.AddComponent<StoreRunner>();
-            }
-            waiting.Add(action);
-        }
-
-        internal static void ResetForHost()
-        {
-            waiting.Clear();
-            due.Clear();
-            runner = null;
-        }
-
-        void Update()
-        {
-            List<Action> now = due;
-            due = waiting;
-            waiting = new List<Action>();
-            foreach (Action action in now) action();
+            if (callback != null) Engine.Later(() => callback(pays));
         }
     }
 }

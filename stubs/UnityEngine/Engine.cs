@@ -1022,6 +1022,32 @@ namespace UnityEngine
             s_Timers.Add(new Timer { due = Time.s_Time + Math.Max(0f, scaledDelay), action = action, seq = ++s_Seq });
         }
 
+        private static readonly List<KeyValuePair<int, Action>> s_NextFrame = new List<KeyValuePair<int, Action>>();
+
+        /// <summary>Runs action on a later frame than this one, whatever the time scale (the services'
+        /// answers). Host.Reset clears pending ones.</summary>
+        internal static void Later(Action action)
+        {
+            s_NextFrame.Add(new KeyValuePair<int, Action>(s_Frame, action));
+        }
+
+        private static void LaterPass()
+        {
+            List<KeyValuePair<int, Action>> due = s_NextFrame.FindAll(p => p.Key < s_Frame);
+            s_NextFrame.RemoveAll(p => p.Key < s_Frame);
+            foreach (KeyValuePair<int, Action> p in due)
+            {
+                try
+                {
+                    p.Value();
+                }
+                catch (Exception e)
+                {
+                    ReportException(e, null, "a service's answer");
+                }
+            }
+        }
+
         private static void TimerPass()
         {
             if (s_Timers.Count == 0)
@@ -1288,6 +1314,7 @@ namespace UnityEngine
                 InvokePass();
                 CoroutinePass();
                 TimerPass();
+                LaterPass();
                 ProcessDestroys();
                 Compact();
             }
@@ -1321,6 +1348,7 @@ namespace UnityEngine
             s_Invokes.Clear();
             s_Coroutines.Clear();
             s_Timers.Clear();
+            s_NextFrame.Clear();
             s_DestroyQueue.Clear();
             s_Scenes.Clear();
             s_SceneLoads.Clear();
