@@ -163,6 +163,8 @@ public static class Scenes {
 
     public static void IntermediateMenu() {
         MessagePanel messagePanel = AddMessagePanel();
+        // WeaponManager, a BaseBehavior, registers with the scene's GameController.
+        Obj("GameController").AddComponent<GameController>();
         Obj("WeaponManager").AddComponent<WeaponManager>();
 
         GameObject shopRoot = Obj("Shop");

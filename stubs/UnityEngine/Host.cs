@@ -17,7 +17,7 @@ namespace UnityEngine
 {
     public static class Host
     {
-        private const float DefaultFrameTime = 1f / 30f;
+        private const float DefaultFrameTime = 1f / 60f;
         private static float s_FrameTime = DefaultFrameTime;
         private static string s_DataPath = Path.Combine(Path.GetTempPath(), "UnityStandIn", "persistentData");
 
@@ -135,7 +135,7 @@ namespace UnityEngine
 
         // ---------------------------------------------------------------- frames
 
-        /// <summary>Unscaled seconds per frame (default 1/30).</summary>
+        /// <summary>Unscaled seconds per frame (default 1/60, the frame rate the game asks for).</summary>
         public static float FrameTime
         {
             get { return s_FrameTime; }
