@@ -16,6 +16,11 @@ public abstract class GameTest : IDisposable {
         Host.Reset();
         Host.Quiet = true;
         Scenes.RegisterAll();
+        // Game statics that outlive Host.Reset go back to a new run's values.
+        GameController.instance = null;
+        LevelUtil.SetFocusLevel(0);
+        TouchController.uiControlIsTouchDowned = false;
+        GuideController.uiControlIsTouchDowned = false;
     }
 
     public void Dispose() {

@@ -5,14 +5,6 @@ using Xunit;
 
 /// <summary>The player's steps outside the battle, shared by the menu tests.</summary>
 public abstract class MenuTest : GameTest {
-    /// <summary>Game statics that outlive Host.Reset go back to a new run's values.</summary>
-    protected MenuTest() {
-        GameController.instance = null;
-        LevelUtil.SetFocusLevel(0);
-        TouchController.uiControlIsTouchDowned = false;
-        GuideController.uiControlIsTouchDowned = false;
-    }
-
     protected static PrefUtil Prefs {
         get { return PrefUtil.GetInstance(); }
     }
