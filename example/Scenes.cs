@@ -666,7 +666,7 @@ public static class Scenes {
         });
         spawner.spawnInfo = At(Obj("AirAttackSpawnPoint", spawner.gameObject), -40, 12, 40).transform;
         spawner.wayPointHolderList = new MachineWayPointHolder[] {
-            MachinePath("AirAttackRoute", new Vector3(-40, 12, 40), new Vector3(-5, 10, 35), new Vector3(40, 12, 40))
+            MachinePath("AirAttackRoute", new Vector3(-40, 12, 40), new Vector3(-30, 10, 35), new Vector3(30, 10, 35), new Vector3(40, 12, 40))
         };
         manager.machineSpawner = spawner;
         return manager;

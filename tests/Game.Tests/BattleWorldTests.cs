@@ -1,0 +1,284 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The player's hands and eyes in a battle, shared by BattleWorldTests and EndRuleTests.</summary>
+internal static class Play {
+    /// <summary>Inside a battle's build: more health, so the player outlasts the soldiers' fire (scene data).</summary>
+    public static void Tough(int health = 1000) {
+        UnityEngine.Object.FindObjectOfType<PlayerHealth>().maxHealth = health;
+    }
+
+    public static void Shoot(Vector3 point, int taps = 1) {
+        Program.AimAt(point);
+        for (int i = 0; i < taps; i++) {
+            Program.Tap();
+        }
+    }
+
+    /// <summary>A live soldier (or droid) that stopped to shoot, standing near x when x is given.</summary>
+    public static EnemySoldier Ready(bool droid, float x = float.NaN) {
+        foreach (EnemySoldier enemy in UnityEngine.Object.FindObjectsOfType<EnemySoldier>()) {
+            if (enemy.IsShootStarted() && enemy.GetComponent<EnemyHealth>().GetCurrentHealth() > 0 && (enemy is EnemyDroid) == droid
+                && (float.IsNaN(x) || Mathf.Abs(enemy.transform.position.x - x) < 0.5f)) {
+                return enemy;
+            }
+        }
+        return null;
+    }
+
+    /// <summary>Waits for a soldier (or droid) in position and shoots its head until it dies.</summary>
+    public static EnemySoldier Kill(bool droid = false) {
+        EnemySoldier enemy = null;
+        Program.WaitFor("an enemy in position", () => (enemy = Ready(droid)) != null, 30);
+        EnemyHealth health = enemy.GetComponent<EnemyHealth>();
+        for (int aim = 0; health.GetCurrentHealth() > 0; aim++) {
+            Assert.True(aim < 20, "the enemy survived 60 shots");
+            // A droid hides (no colliders) while it teleports.
+            Program.WaitFor("the enemy to show", () => enemy.bulletColliders[0].enabled, 15);
+            Shoot(enemy.GetComponentInChildren<EnemySoldierHead>().transform.position, 3);
+        }
+        return enemy;
+    }
+
+    public static GameEndDisplayController EndScreen() {
+        return UnityEngine.Object.FindObjectOfType<CanvasProvider>().GetStartEndPanel().gameEndDisplayController;
+    }
+
+    /// <summary>Waits for the end screen's title and returns the cause the panel was given.</summary>
+    public static GameController.EndCause WaitEnd(string title, float seconds = 5) {
+        Text text = EndScreen().endTitleText;
+        Program.WaitFor("the end screen \"" + title + "\"", () => text.gameObject.activeInHierarchy && text.text == title, seconds);
+        return Program.Get<GameController.EndCause>(UnityEngine.Object.FindObjectOfType<CanvasProvider>().GetStartEndPanel(), "gameEndCause");
+    }
+
+    /// <summary>Opens the game from its startup scene (LevelUtil and AdManager kept) with an ad ready.</summary>
+    public static void StartGameWithAdReady() {
+        Host.LoadScene(Scenes.StartupScene);
+        Program.WaitScene(Scenes.MainMenuScene, 5);
+        Host.SetAdReady(true);
+    }
+}
+
+/// <summary>Jobs 24-29 and 33: machines, air attack, bosses, civilians, barrels, hearts, ambient effects.</summary>
+public class BattleWorldTests : GameTest {
+    [Fact]
+    public void Job24_MachinesPatrolFireTakeWeakPointHitsAndExplode() {
+        BossManager boss = null;
+        StartBattle(1, () => {
+            Play.Tough();
+            boss = Scenes.AddTankBoss();
+            Scenes.AddFixedWeapons(new Vector3(-8, 4, 22)).spawnPrefab.GetComponent<FixedWeapon>().health = 50;
+        });
+        PlayerHealth player = Find<PlayerHealth>();
+        Tank tank = null;
+        Program.WaitFor("the tank", () => (tank = Find<Tank>()) != null, 2);
+        MachineShootingSectionMovement patrol = tank.GetComponent<MachineShootingSectionMovement>();
+        Program.WaitFor("the tank to reach its shooting area", () => patrol.inShootingArea, 15);
+        Vector3 area = boss.machineSpawner.wayPointHolderList[0].GetWayPoints()[1].transform.position;
+        Assert.True((tank.transform.position - area).magnitude < 0.5f, "the tank patrolled to its shooting area");
+        ParticleSystem tankGun = tank.GetComponentInChildren<MachineGunFire>().muzzleFlash;
+        Program.WaitFor("the tank to fire", () => tankGun.isPlaying, 20);
+        int before = player.GetRemainHealthRatio();
+        Program.WaitFor("the burst to end", () => !tankGun.isPlaying, 2);
+        Assert.True(player.GetRemainHealthRatio() <= before - 3, "the burst hit the player");
+
+        FixedWeapon gun = Find<FixedWeapon>();
+        MachineHealth gunHealth = gun.GetComponent<MachineHealth>();
+        Play.Shoot(gun.transform.position + new Vector3(0, 1, 0));
+        Assert.Equal(40, gunHealth.GetCurrentHealth());
+        Play.Shoot(gun.transform.position + new Vector3(0, 2.6f, 0));
+        Assert.Equal(20, gunHealth.GetCurrentHealth());
+        Program.Tap();
+        Program.WaitFor("the explosion", () => gun.explosion.GetComponent<ParticleSystem>().isPlaying, 1);
+        Program.WaitFor("the wreck to go", () => !gun.gameObject.activeSelf, 2);
+        Assert.Equal(0, Host.ErrorCount);
+    }
+
+    [Fact]
+    public void Job25_AirAttackPlaneFliesItsRouteFiresAndIsReplaced() {
+        AirAttackManager air = null;
+        StartBattle(1, () => {
+            Play.Tough(100000);
+            air = Scenes.AddAirAttack();
+        });
+        MachineWayPoint[] route = air.machineSpawner.wayPointHolderList[0].GetWayPoints();
+        Vector3 start = route[0].transform.position, end = route[route.Length - 1].transform.position;
+        AirAttackPlane plane = null;
+        Program.WaitFor("the plane", () => (plane = Find<AirAttackPlane>()) != null, 2);
+        ParticleSystem gun = plane.GetComponentInChildren<MachineGunFire>().muzzleFlash;
+        bool fired = false;
+        Program.WaitFor("the plane at its route's end", () => {
+            fired |= gun.isPlaying;
+            return (plane.transform.position - end).magnitude < 0.5f;
+        }, 60);
+        Program.WaitFor("the plane replaced at the start", () => plane.gameObject.activeSelf && (plane.transform.position - start).magnitude < 0.5f, 2);
+        Assert.True(fired, "the plane fired on its way");
+        Assert.Equal(0, Host.ErrorCount);
+    }
+
+    [Fact]
+    public void Job26_RoundIsWonOnlyAfterEveryBossIsDead() {
+        GameController game = StartBattle(1, () => {
+            Play.Tough();
+            Scenes.AddDroidBoss(2);
+        });
+        Text bossCount = Find<CanvasProvider>().GetBossCountText();
+        Assert.Equal("2", bossCount.text);
+        Assert.Equal("Boss Count : 2", Find<GameStartDisplayController>().bossCountText.text);
+        for (int i = 0; i < Scenes.MissionEnemyCount; i++) {
+            Play.Kill();
+        }
+        Host.Run(2);
+        Assert.True(game.isInGame(), "no win while a boss lives");
+        EnemySoldier first = Play.Kill(true);
+        Program.WaitFor("the boss count to drop", () => bossCount.text == "1", 3);
+        Assert.True(game.isInGame());
+        Assert.NotSame(first, Play.Kill(true));
+        Assert.Equal(GameController.EndCause.Win, Play.WaitEnd("Mission Complete!"));
+        Assert.Equal("0", bossCount.text);
+        Assert.Equal(0, Host.ErrorCount);
+    }
+
+    [Fact]
+    public void Job27_CiviliansComeAndGoAndHittingOneLosesTheRound() {
+        GameController game = StartBattle(1, () => {
+            Play.Tough();
+            Scenes.AddCivilians(new Vector3(-2, 0, 14), new Vector3(2, 0, 14));
+        });
+        Civilian first = null, second = null;
+        Program.WaitFor("a civilian", () => (first = Find<Civilian>()) != null, 5);
+        Program.WaitFor("the civilian to leave", () => !first.gameObject.activeSelf, 11);
+        Program.WaitFor("another civilian", () => (second = Find<Civilian>()) != null, 5);
+        Play.Shoot(second.transform.position + Vector3.up);
+        Assert.True(game.isInGame(), "the round ends after the civilian's death");
+        Assert.Equal(GameController.EndCause.CivilianKilled, Play.WaitEnd("Never kill a civilian"));
+        Assert.Equal(0, Host.ErrorCount);
+    }
+
+    [Fact]
+    public void Job28_ShotBarrelExplodesAndKillsTheSoldierNearIt() {
+        BarrelManager barrels = null;
+        StartBattle(1, () => {
+            Play.Tough();
+            barrels = Scenes.AddBarrels(new Vector3(-9, 0, 20), new Vector3(9, 0, 20));
+        });
+        EnemySoldier near = null;
+        Program.WaitFor("a soldier beside a barrel", () => (near = Play.Ready(false, -5) ?? Play.Ready(false, 5)) != null, 30);
+        Barrel barrel = barrels.barrels[near.transform.position.x < 0 ? 0 : 1];
+        Text enemyCount = GameObject.FindGameObjectWithTag("EnemyCountText").GetComponent<Text>();
+        Play.Shoot(barrel.transform.position + new Vector3(0, 0.6f, 0));
+        Assert.False(barrel.GetComponent<Renderer>().enabled);
+        Assert.True(barrel.explosionSound.isPlaying);
+        Assert.True(near.GetComponent<EnemyHealth>().GetCurrentHealth() <= 0);
+        Program.WaitFor("the kill to be counted", () => enemyCount.text == "2", 3);
+        Program.WaitFor("the barrel to go", () => !barrel.gameObject.activeSelf, 2);
+        Assert.True(barrels.barrels[1 - Array.IndexOf(barrels.barrels, barrel)].GetComponent<Renderer>().enabled);
+        Assert.Equal(0, Host.ErrorCount);
+    }
+
+    [Fact]
+    public void Job29_HeartPickupHealsThePlayer() {
+        Vector3 spot = new Vector3(-2, 4, 14);
+        StartBattle(1, () => {
+            Play.Tough();
+            Scenes.AddPickups<HeartPickupAction>("Hearts", spot);
+        });
+        PlayerHealth player = Find<PlayerHealth>();
+        Program.WaitFor("the player to be hit", () => player.GetRemainHealthRatio() < 100, 15);
+        PickupItem heart = null;
+        Func<PickupItem> shown = () => heart = Array.Find(UnityEngine.Object.FindObjectsOfType<PickupItem>(), item => item.transform.position == spot);
+        Program.WaitFor("no heart", () => shown() == null, 9);
+        Program.WaitFor("a new heart", () => shown() != null, 3);
+        Play.Shoot(spot);
+        Assert.Equal(100, player.GetRemainHealthRatio());
+        Program.WaitFor("the heart to go", () => !heart.gameObject.activeSelf, 2);
+        Assert.Equal(0, Host.ErrorCount);
+    }
+
+    [Fact]
+    public void Job33_AmbientEffectsRunThroughTheRound() {
+        ParticleSystem rain = null, clouds = null;
+        LightningEffect lightning = null;
+        Transform buoy = null, bobber = null, billboard = null, wheel = null;
+        StartBattle(1, () => {
+            Play.Tough();
+            rain = Host.Create("Rain", Host.Create("Weather")).AddComponent<ParticleSystem>();
+            rain.transform.parent.gameObject.AddComponent<WeatherEffect>();
+            lightning = Host.Create("Lightning").AddComponent<LightningEffect>();
+            lightning.directionalLight = Host.Create("Sun").AddComponent<Light>();
+            lightning.directionalLight.intensity = 1;
+            lightning.lightning = Host.Create("Bolt").AddComponent<ParticleSystem>();
+            lightning.thunderSound = lightning.gameObject.AddComponent<AudioSource>();
+            lightning.thunderSound.clip = new AudioClip();
+            clouds = Host.Create("Clouds").AddComponent<ParticleSystem>();
+            clouds.gameObject.AddComponent<CloudParticle>();
+            clouds.Play();
+            clouds.Pause();
+            Host.Create("Sea").AddComponent<BoxCollider>().size = new Vector3(100, 1, 100);
+            buoy = Host.Create("Buoy").transform;
+            buoy.position = new Vector3(0, 3, 30);
+            buoy.gameObject.AddComponent<Rigidbody>();
+            buoy.gameObject.AddComponent<FloatingObject>().hoverHeight = 4;
+            MoveUpDownObject bob = Host.Create("Bobber").AddComponent<MoveUpDownObject>();
+            bob.lowerLocalY = -1;
+            bob.upperLocalY = 1;
+            bob.durationMin = bob.durationMax = 0.5f;
+            bobber = bob.transform;
+            billboard = Host.Create("Billboard").transform;
+            billboard.gameObject.AddComponent<FaceCamera>();
+            wheel = Host.Create("Wheel").transform;
+            wheel.gameObject.AddComponent<LoopRotate>().rotation = new Vector3(0, 0, 90);
+        });
+        GameObject river = Host.Create("River");
+        InfinteFlowingObject flow = river.AddComponent<InfinteFlowingObject>();
+        flow.outofScreenPosition = -3;
+        flow.spawnPosition = new Vector3(10, 0, 0);
+        flow.spawnPrefab = Host.Create("NextRiver");
+        Host.MakePrefab(flow.spawnPrefab);
+        FlashBlinker mark = Host.Create("Mark").AddComponent<FlashBlinker>();
+        mark.normalAppearances = new GameObject[] { Host.Create("Normal", mark.gameObject) };
+        mark.whiteAppearances = new GameObject[] { Host.Create("White", mark.gameObject) };
+        Host.Step();
+        Assert.True(rain.isPlaying && clouds.isPlaying, "rain and clouds");
+        Program.WaitFor("the mark to blink white", () => !mark.normalAppearances[0].activeSelf && mark.whiteAppearances[0].activeSelf, 0.5f);
+        Host.Run(1);
+        Assert.True(mark.normalAppearances[0].activeSelf && !mark.whiteAppearances[0].activeSelf, "the mark settles");
+        Assert.True(river == null, "the river piece left the screen");
+        Assert.True(Array.Exists(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.position == flow.spawnPosition), "a new piece");
+        Assert.True(Quaternion.Angle(billboard.rotation, Camera.main.transform.rotation) < 1, "billboard faces the camera");
+        Quaternion turned = wheel.rotation;
+        Host.Run(0.5f);
+        Assert.InRange(Quaternion.Angle(turned, wheel.rotation), 43f, 47f);
+        Program.WaitFor("the bobber to rise", () => bobber.localPosition.y >= 0.7f, 1);
+        Program.WaitFor("the bobber to sink", () => bobber.localPosition.y <= -0.7f, 1);
+        Assert.InRange(buoy.position.y, 0.5f, 4.5f);
+        Program.WaitFor("lightning", () => lightning.lightning.isPlaying, 21);
+        Program.WaitFor("the flash", () => lightning.directionalLight.intensity == 3, 1);
+        Program.WaitFor("the light back", () => lightning.directionalLight.intensity == 1, 1);
+        Assert.Equal(0, Host.ErrorCount);
+    }
+
+    [Fact]
+    public void Barrel_IsBackAfterRetryAndExplodesAgain() {
+        BarrelManager barrels = null;
+        GameController game = StartBattle(1, () => barrels = Scenes.AddBarrels(new Vector3(-9, 0, 20)));
+        Barrel barrel = barrels.barrels[0];
+        Vector3 middle = barrel.transform.position + new Vector3(0, 0.6f, 0);
+        Play.Shoot(middle);
+        Program.WaitFor("the barrel to go", () => !barrel.gameObject.activeSelf, 2);
+        Play.WaitEnd("You are dead!", 30);
+        Button retry = Play.EndScreen().failRetryButton;
+        Program.WaitFor("Retry", () => retry.gameObject.activeInHierarchy, 2);
+        Host.Click(retry.gameObject);
+        Button start = Find<GameStartDisplayController>().startButton;
+        Program.WaitFor("the Start button", () => start.gameObject.activeInHierarchy, 6);
+        Assert.True(barrel.gameObject.activeSelf && barrel.GetComponent<Renderer>().enabled, "the barrel is back");
+        Host.Click(start.gameObject);
+        Program.WaitFor("the round to start", () => game.isInGame(), 3);
+        Play.Shoot(middle);
+        Assert.False(barrel.GetComponent<Renderer>().enabled);
+        Assert.Equal(0, Host.ErrorCount);
+    }
+}
