@@ -27,12 +27,6 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) { Bools()[name] = value; }
 
-        public bool GetBool(string name)
-        {
-            bool value;
-            return Bools().TryGetValue(name, out value) && value;
-        }
-
         public void SetFloat(string name, float value) { Floats()[name] = value; }
 
         public float GetFloat(string name)
@@ -42,12 +36,6 @@ namespace UnityEngine
         }
 
         public void SetInteger(string name, int value) { Ints()[name] = value; }
-
-        public int GetInteger(string name)
-        {
-            int value;
-            return Ints().TryGetValue(name, out value) ? value : 0;
-        }
 
         /// <summary>
         /// Fires the trigger. An animator that is disabled or on an inactive object plays nothing, so no

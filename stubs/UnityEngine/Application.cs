@@ -26,9 +26,6 @@ namespace UnityEngine
             get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); }
         }
 
-        /// <summary>Host.DataPath: where saved data (PlayerPrefs) lives.</summary>
-        public static string persistentDataPath { get { return Host.DataPath; } }
-
         /// <summary>Asks to quit: sets Host.QuitRequested; nothing else happens.</summary>
         public static void Quit()
         {

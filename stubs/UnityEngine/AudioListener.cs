@@ -12,11 +12,5 @@ namespace UnityEngine
             get { return s_Volume; }
             set { s_Volume = value < 0f ? 0f : (value > 1f ? 1f : value); }
         }
-
-        /// <summary>For Host.Reset: volume back to 1.</summary>
-        internal static void ResetForHost()
-        {
-            s_Volume = 1f;
-        }
     }
 }

@@ -6,18 +6,12 @@ namespace UnityEngine
     {
         private AudioClip m_Clip;
         private bool m_Playing;
-        private float m_Volume = 1f;
-        private bool m_Loop;
 
         public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
 
         /// <summary>True from Play until Stop (Play on a disabled source or an inactive object does nothing,
         /// as in Unity).</summary>
         public bool isPlaying { get { return m_Playing; } }
-
-        public float volume { get { return m_Volume; } set { m_Volume = value < 0f ? 0f : (value > 1f ? 1f : value); } }
-
-        public bool loop { get { return m_Loop; } set { m_Loop = value; } }
 
         public void Play()
         {

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Camera, written for this project: a perspective camera at its
-// transform (looking along its forward, up along its up) for the viewport and screen conversions; nothing
+// transform (looking along its forward, up along its up) for the viewport conversions; nothing
 // is drawn. The screen size is Host.ScreenWidth x Host.ScreenHeight.
 using System;
 
@@ -8,7 +8,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         private float m_FieldOfView = 60f;
-        private float m_NearClipPlane = 0.3f;
         private float m_Aspect;
         private bool m_AspectSet;
 
@@ -56,9 +55,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Distance of the near plane (default 0.3).</summary>
-        public float nearClipPlane { get { return m_NearClipPlane; } set { m_NearClipPlane = value; } }
-
         /// <summary>The world point at viewport (x, y) (0..1 from the bottom left) and z units in front of the
         /// camera.</summary>
         public Vector3 ViewportToWorldPoint(Vector3 position)
@@ -84,33 +80,6 @@ namespace UnityEngine
             float x = local.x / (depth * tanHalf * aspect);
             float y = local.y / (depth * tanHalf);
             return new Vector3(x * 0.5f + 0.5f, y * 0.5f + 0.5f, z);
-        }
-
-        /// <summary>A ray from the near plane through viewport point (x, y).</summary>
-        public Ray ViewportPointToRay(Vector3 position)
-        {
-            Vector3 origin = ViewportToWorldPoint(new Vector3(position.x, position.y, m_NearClipPlane));
-            Vector3 far = ViewportToWorldPoint(new Vector3(position.x, position.y, m_NearClipPlane + 1f));
-            Ray ray = new Ray();
-            ray.origin = origin;
-            ray.direction = far - origin;
-            return ray;
-        }
-
-        /// <summary>A ray from the near plane through screen point (x, y) in pixels from the bottom left.</summary>
-        public Ray ScreenPointToRay(Vector3 position)
-        {
-            return ViewportPointToRay(ScreenToViewport(position));
-        }
-
-        internal static Vector3 ScreenToViewport(Vector3 screen)
-        {
-            float width = Host.ScreenWidth;
-            float height = Host.ScreenHeight;
-            return new Vector3(
-                width > 0f ? screen.x / width : 0f,
-                height > 0f ? screen.y / height : 0f,
-                screen.z);
         }
 
         private float TanHalfFov()

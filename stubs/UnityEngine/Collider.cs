@@ -1,5 +1,5 @@
-// Stand-in for Unity's UnityEngine.Collider, written for this project: the base of the box, sphere and
-// capsule colliders. A collider's world shape follows its transform's position, rotation and lossy scale;
+// Stand-in for Unity's UnityEngine.Collider, written for this project: the base of the box and sphere
+// colliders. A collider's world shape follows its transform's position, rotation and lossy scale;
 // Physics uses it for raycasts, overlap queries and trigger messages.
 using System;
 
@@ -49,20 +49,6 @@ namespace UnityEngine
             return false;
         }
 
-        /// <summary>World axis-aligned bounds of the shape (min, max); false when there is no shape.</summary>
-        internal bool GetWorldBounds(out Vector3 min, out Vector3 max)
-        {
-            PhysicsShape shape;
-            if (!TryGetShape(out shape))
-            {
-                min = max = default(Vector3);
-                return false;
-            }
-            min = shape.min;
-            max = shape.max;
-            return true;
-        }
-
         internal static float MaxAbs(float a, float b)
         {
             a = Math.Abs(a);
@@ -76,7 +62,7 @@ namespace UnityEngine
         }
     }
 
-    internal enum PhysicsShapeKind { Box, Sphere, Capsule }
+    internal enum PhysicsShapeKind { Box, Sphere }
 
     /// <summary>A collider's shape in world space.</summary>
     internal struct PhysicsShape
@@ -121,20 +107,6 @@ namespace UnityEngine
             Vector3 e = new Vector3(radius, radius, radius);
             s.min = center - e;
             s.max = center + e;
-            return s;
-        }
-
-        internal static PhysicsShape Capsule(Vector3 p0, Vector3 p1, float radius)
-        {
-            PhysicsShape s = new PhysicsShape();
-            s.kind = PhysicsShapeKind.Capsule;
-            s.center = (p0 + p1) * 0.5f;
-            s.p0 = p0;
-            s.p1 = p1;
-            s.radius = radius;
-            Vector3 e = new Vector3(radius, radius, radius);
-            s.min = new Vector3(Math.Min(p0.x, p1.x), Math.Min(p0.y, p1.y), Math.Min(p0.z, p1.z)) - e;
-            s.max = new Vector3(Math.Max(p0.x, p1.x), Math.Max(p0.y, p1.y), Math.Max(p0.z, p1.z)) + e;
             return s;
         }
     }

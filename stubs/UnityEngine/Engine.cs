@@ -30,7 +30,7 @@ namespace UnityEngine
         private static MonoBehaviour[] s_UpdateBuffer = new MonoBehaviour[64];
         private static bool s_NeedCompact;
 
-        // Host.Build nesting, and the MonoBehaviours created inside it (waiting for Awake).
+        // Build nesting, and the MonoBehaviours created inside it (waiting for Awake).
         private static int s_BuildDepth;
         private static readonly List<MonoBehaviour> s_BuildCreated = new List<MonoBehaviour>();
 
@@ -421,7 +421,7 @@ namespace UnityEngine
             return nt;
         }
 
-        /// <summary>The components of a fresh clone: Awake now when it is live (deferred inside Host.Build).</summary>
+        /// <summary>The components of a fresh clone: Awake now when it is live (deferred inside Build).</summary>
         internal static void OnInstantiated(GameObject root, List<Component> components)
         {
             if (s_BuildDepth > 0)
@@ -638,9 +638,7 @@ namespace UnityEngine
             Array.Clear(buf, 0, n);
         }
 
-        // ---------------------------------------------------------------- Host.Build
-
-        internal static bool Building { get { return s_BuildDepth > 0; } }
+        // ---------------------------------------------------------------- Build
 
         /// <summary>Runs build; Awake (then OnEnable) of the MonoBehaviours created inside wait until it
         /// returns, then run in creation order for those on live objects.</summary>
@@ -1279,7 +1277,6 @@ namespace UnityEngine
             try
             {
                 s_Frame++;
-                Time.s_UnscaledDeltaTime = frameTime;
                 Time.s_RealTime += frameTime;
                 float scaled = frameTime * Time.s_TimeScale;
                 Time.s_DeltaTime = scaled;

@@ -169,12 +169,6 @@ namespace UnityEngine
             Engine.SendMessage(this, methodName, null, false, true);
         }
 
-        /// <summary>As SendMessage(methodName), passing value to a one-parameter receiver.</summary>
-        public void SendMessage(string methodName, object value)
-        {
-            Engine.SendMessage(this, methodName, value, true, true);
-        }
-
         /// <summary>As SendMessage, on this object and all its active children.</summary>
         public void BroadcastMessage(string methodName)
         {

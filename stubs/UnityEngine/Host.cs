@@ -3,10 +3,8 @@
 // build scenes and prefabs as code, step frames, give input, set the platform and the services' answers,
 // and reset everything between runs.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine.Advertisements;
 using UnityEngine.Analytics;
 using UnityEngine.EventSystems;
@@ -37,73 +35,8 @@ namespace UnityEngine
             return go;
         }
 
-        /// <summary>Runs build. Awake (then OnEnable, if defined) of every MonoBehaviour created inside waits
-        /// until build returns, then runs in creation order for the objects active in the hierarchy (inactive
-        /// ones wake when first activated) — as Unity sets a scene's serialized fields before Awake.</summary>
-        public static void Build(Action build)
-        {
-            if (build == null)
-                throw new ArgumentNullException("build");
-            Engine.Build(build);
-        }
-
-        /// <summary>Sets a field by name (public or not, declared in the class or a base class), for serialized
-        /// data such as [SerializeField] private fields. An array or List field accepts any sequence of fitting
-        /// elements; numbers are converted to the field's numeric type.</summary>
-        public static void Set(object target, string field, object value)
-        {
-            if (target == null)
-                throw new ArgumentNullException("target");
-            if (field == null)
-                throw new ArgumentNullException("field");
-            FieldInfo fi = null;
-            for (Type t = target.GetType(); t != null && fi == null; t = t.BaseType)
-                fi = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (fi == null)
-                throw new ArgumentException("Host.Set: " + target.GetType().Name + " has no field '" + field + "'.", "field");
-            fi.SetValue(target, ConvertForField(value, fi.FieldType, target.GetType().Name + "." + field));
-        }
-
-        private static object ConvertForField(object value, Type type, string where)
-        {
-            if (value == null)
-            {
-                if (type.IsValueType && Nullable.GetUnderlyingType(type) == null)
-                    throw new ArgumentException("Host.Set: " + where + " cannot be null.");
-                return null;
-            }
-            if (type.IsInstanceOfType(value))
-                return value;
-            if (type.IsArray && value is IEnumerable)
-            {
-                Type et = type.GetElementType();
-                List<object> items = new List<object>();
-                foreach (object item in (IEnumerable)value)
-                    items.Add(ConvertForField(item, et, where));
-                Array a = Array.CreateInstance(et, items.Count);
-                for (int i = 0; i < items.Count; i++)
-                    a.SetValue(items[i], i);
-                return a;
-            }
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) && value is IEnumerable)
-            {
-                Type et = type.GetGenericArguments()[0];
-                IList list = (IList)Activator.CreateInstance(type);
-                foreach (object item in (IEnumerable)value)
-                    list.Add(ConvertForField(item, et, where));
-                return list;
-            }
-            if (type.IsEnum && (value is string))
-                return Enum.Parse(type, (string)value);
-            if (type.IsEnum && value is IConvertible)
-                return Enum.ToObject(type, value);
-            if (type.IsPrimitive && value is IConvertible)
-                return Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
-            throw new ArgumentException("Host.Set: " + where + " is a " + type.Name + "; a " + value.GetType().Name + " does not fit.");
-        }
-
-        /// <summary>The builder used for that scene name, by LoadScene and SceneManager.LoadSceneAsync (it runs
-        /// inside Build).</summary>
+        /// <summary>The builder used for that scene name, by LoadScene and SceneManager.LoadSceneAsync (Awake of
+        /// the scripts it adds waits until it returns).</summary>
         public static void RegisterScene(string name, Action build)
         {
             Engine.RegisterScene(name, build);
@@ -121,8 +54,8 @@ namespace UnityEngine
 
         /// <summary>go (and its tree) becomes an asset outside any scene: never woken or updated, not found by
         /// FindObjectOfType(s) or FindGameObjectWithTag, not destroyed by scene loads. Object.Instantiate clones
-        /// it into the current scene. Make it a prefab before adding scripts (or inside Build) so that they are
-        /// never woken.</summary>
+        /// it into the current scene. Make it a prefab before adding scripts (or inside a scene builder) so that they
+        /// are never woken.</summary>
         public static void MakePrefab(GameObject go)
         {
             if (Object.IsNullOrDestroyed(go))
@@ -165,9 +98,6 @@ namespace UnityEngine
             Step(Math.Max(frames, 1));
         }
 
-        /// <summary>Frames stepped since the start or the last Reset.</summary>
-        public static int FrameCount { get { return Engine.s_Frame; } }
-
         // ---------------------------------------------------------------- input
 
         /// <summary>The pointer goes down at (x, y) screen pixels. Pointer events are queued and each takes
@@ -198,7 +128,6 @@ namespace UnityEngine
                 return;
             }
             PointerEventData data = new PointerEventData();
-            data.position = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
 
             foreach (IPointerDownHandler h in Handlers<IPointerDownHandler>(HandlerObject<IPointerDownHandler>(go, false)))
                 Send(h, "OnPointerDown", () => h.OnPointerDown(data));
@@ -327,7 +256,7 @@ namespace UnityEngine
 
         // ---------------------------------------------------------------- state and errors
 
-        /// <summary>Application.persistentDataPath: where PlayerPrefs are saved (default a folder under the
+        /// <summary>Unity's persistentDataPath: where PlayerPrefs are saved (default a folder under the
         /// system temp folder).</summary>
         public static string DataPath
         {

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.PlayerPrefs, written for this project: ints, floats and strings by key in
-// memory; Save() writes them to PlayerPrefs.json under Application.persistentDataPath, read back on first
+// memory; Save() writes them to PlayerPrefs.json under Host.DataPath, read back on first
 // use after a start (or Host.Reset(keepSavedData: true)). Changes not saved are lost, as when an app is
 // killed.
 using System;
@@ -30,8 +30,6 @@ namespace UnityEngine
 
         internal static string FilePath { get { return Path.Combine(Host.DataPath, "PlayerPrefs.json"); } }
 
-        public static int GetInt(string key) { return GetInt(key, 0); }
-
         public static int GetInt(string key, int defaultValue)
         {
             object v = Get(key);
@@ -39,16 +37,6 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) { Set(key, value); }
-
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            object v = Get(key);
-            return v is float ? (float)v : defaultValue;
-        }
-
-        public static void SetFloat(string key, float value) { Set(key, value); }
 
         public static string GetString(string key) { return GetString(key, ""); }
 
@@ -59,25 +47,6 @@ namespace UnityEngine
         }
 
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
-
-        public static bool HasKey(string key)
-        {
-            Load();
-            return key != null && s_Values.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            Load();
-            if (key != null)
-                s_Values.Remove(key);
-        }
-
-        public static void DeleteAll()
-        {
-            Load();
-            s_Values.Clear();
-        }
 
         /// <summary>Writes every value to the file.</summary>
         public static void Save()

@@ -23,9 +23,5 @@ namespace UnityEngine
 
         /// <summary>Distance from the ray's origin to the point.</summary>
         public float distance { get { return m_Distance; } set { m_Distance = value; } }
-
-        public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
-
-        public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
     }
 }

@@ -15,21 +15,5 @@ namespace UnityEngine
         {
             get { return new Rect(-m_SizeDelta.x * 0.5f, -m_SizeDelta.y * 0.5f, m_SizeDelta.x, m_SizeDelta.y); }
         }
-
-        /// <summary>Position of the pivot relative to the anchor point, taken as the parent's centre: the x
-        /// and y of localPosition.</summary>
-        public Vector2 anchoredPosition
-        {
-            get
-            {
-                Vector3 local = localPosition;
-                return new Vector2(local.x, local.y);
-            }
-            set
-            {
-                Vector3 local = localPosition;
-                localPosition = new Vector3(value.x, value.y, local.z);
-            }
-        }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Renderer, written for this project: enabled state and materials; nothing
-// is drawn. Each renderer starts with one material. Reading material/materials hands back materials owned
+// is drawn. Each renderer starts with one material. Reading materials hands back materials owned
 // by this renderer (copied on first read, as Unity instantiates them), so changing them never tints another
 // renderer, including the original of a clone.
 using System;
@@ -16,23 +16,6 @@ namespace UnityEngine
         private int m_InstancedFor;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-
-        public Material material
-        {
-            get
-            {
-                Material[] mats = InstancedMaterials();
-                return mats.Length > 0 ? mats[0] : null;
-            }
-            set
-            {
-                Material[] mats = InstancedMaterials();
-                if (mats.Length == 0)
-                    m_Materials = new Material[] { value };
-                else
-                    mats[0] = value;
-            }
-        }
 
         /// <summary>A new array of this renderer's own material instances.</summary>
         public Material[] materials

@@ -17,15 +17,6 @@ namespace UnityEngine
 
         public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
 
-        /// <summary>Whether gravity pulls the body (default true).</summary>
-        public bool useGravity { get { return m_UseGravity; } set { m_UseGravity = value; } }
-
-        /// <summary>A kinematic body is moved only by its transform: forces and gravity leave it alone.</summary>
-        public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
-
-        /// <summary>Mass in kilograms (default 1, never below 1e-7).</summary>
-        public float mass { get { return m_Mass; } set { m_Mass = value < 1e-7f ? 1e-7f : value; } }
-
         /// <summary>Adds a world-space force, applied at the next fixed step.</summary>
         public void AddForce(Vector3 force, ForceMode mode)
         {

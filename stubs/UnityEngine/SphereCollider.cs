@@ -9,12 +9,6 @@ namespace UnityEngine
         private Vector3 m_Center;
         private float m_Radius = 0.5f;
 
-        /// <summary>Centre in local space (default zero).</summary>
-        public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-
-        /// <summary>Radius in local space (default 0.5).</summary>
-        public float radius { get { return m_Radius; } set { m_Radius = value; } }
-
         internal override bool TryGetShape(out PhysicsShape shape)
         {
             Transform t = transform;

@@ -8,7 +8,6 @@ namespace UnityEngine
         internal const float FixedDeltaTime = 0.02f;
 
         internal static float s_DeltaTime;
-        internal static float s_UnscaledDeltaTime;
         internal static float s_TimeScale = 1f;
         internal static double s_Time;
         internal static double s_RealTime;
@@ -37,13 +36,9 @@ namespace UnityEngine
         /// <summary>Unscaled seconds since the start.</summary>
         public static float realtimeSinceStartup { get { return (float)s_RealTime; } }
 
-        /// <summary>Unscaled seconds the current frame covers (engine use).</summary>
-        internal static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
-
         internal static void ResetForHost()
         {
             s_DeltaTime = 0f;
-            s_UnscaledDeltaTime = 0f;
             s_TimeScale = 1f;
             s_Time = 0.0;
             s_RealTime = 0.0;

@@ -36,12 +36,6 @@ namespace UnityEngine
             set { m_LocalScale = value; }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return m_LocalRotation.eulerAngles; }
-            set { m_LocalRotation = Normalize(Quaternion.Euler(value)); }
-        }
-
         // ---------------------------------------------------------------- world values
 
         public Vector3 position
@@ -60,12 +54,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
         /// <summary>World scale: the product of the local scales up the hierarchy (as Unity's lossyScale).</summary>
         internal Vector3 lossyScale
         {
@@ -79,8 +67,6 @@ namespace UnityEngine
         }
 
         public Vector3 forward { get { return rotation * new Vector3(0f, 0f, 1f); } }
-
-        public Vector3 right { get { return rotation * new Vector3(1f, 0f, 0f); } }
 
         /// <summary>The local Y axis in world space; setting it turns the object so its Y axis points there.</summary>
         public Vector3 up
@@ -179,12 +165,6 @@ namespace UnityEngine
             if (wasActive != nowActive)
                 Engine.OnActiveInHierarchyChanged(go, nowActive);
         }
-
-        /// <summary>The number of direct children.</summary>
-        public int childCount { get { return m_Children.Count; } }
-
-        /// <summary>The direct child at index (hierarchy order).</summary>
-        public Transform GetChild(int index) { return m_Children[index]; }
 
         /// <summary>The direct children, in hierarchy order (a snapshot: changes while enumerating are safe).</summary>
         public IEnumerator GetEnumerator()

@@ -5,8 +5,5 @@ namespace UnityEngine.EventSystems
     public class PointerEventData
     {
         public PointerEventData() { }
-
-        /// <summary>Screen position of the pointer, in pixels.</summary>
-        public Vector2 position { get; set; }
     }
 }

@@ -22,11 +22,6 @@ namespace UnityEngine.UI
                 m_Listeners.Add(call);
             }
 
-            public void RemoveListener(Action call)
-            {
-                m_Listeners.Remove(call);
-            }
-
             public void RemoveAllListeners()
             {
                 m_Listeners.Clear();
