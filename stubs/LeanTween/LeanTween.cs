@@ -1,7 +1,6 @@
 // Stand-in for the LeanTween library, written for this project: a small tween engine with only the
 // members the game calls. Tweens interpolate over scaled time (Time.deltaTime), advanced each frame by
 // a runner on a hidden GameObject kept across scene loads.
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -68,15 +68,13 @@ namespace UnityEngine
     internal struct PhysicsShape
     {
         public PhysicsShapeKind kind;
-        /// <summary>World centre (box, sphere, capsule).</summary>
+        /// <summary>World centre (box, sphere).</summary>
         public Vector3 center;
         /// <summary>Box: unit world axes and half extents along them (world units).</summary>
         public Vector3 axisX, axisY, axisZ;
         public Vector3 half;
-        /// <summary>Sphere and capsule radius (world units).</summary>
+        /// <summary>Sphere radius (world units).</summary>
         public float radius;
-        /// <summary>Capsule: ends of the inner segment.</summary>
-        public Vector3 p0, p1;
         /// <summary>World axis-aligned bounds.</summary>
         public Vector3 min, max;
 

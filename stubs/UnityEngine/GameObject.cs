@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.GameObject, written for this project: a named object with a Transform
 // and components, a tag and a layer, active or not; messages by method name; lookups by tag.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine

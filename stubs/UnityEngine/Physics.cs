@@ -15,7 +15,7 @@ namespace UnityEngine
         // Pairs of colliders that overlapped (one of them a trigger) at the end of the last fixed step.
         private static HashSet<ColliderPair> s_Overlapping = new HashSet<ColliderPair>();
 
-        /// <summary>Acceleration of rigidbodies that use gravity (default (0, -9.81, 0)).</summary>
+        /// <summary>Acceleration of every rigidbody (default (0, -9.81, 0)).</summary>
         public static Vector3 gravity { get { return s_Gravity; } set { s_Gravity = value; } }
 
         /// <summary>
@@ -84,7 +84,7 @@ namespace UnityEngine
 
         /// <summary>
         /// The physics part of one fixed step, called by the engine loop after the FixedUpdate calls:
-        /// integrates each non-kinematic rigidbody of an active object, then sends OnTriggerEnter(Collider)
+        /// integrates each rigidbody of an active object, then sends OnTriggerEnter(Collider)
         /// to both objects of every pair of colliders that started to overlap, one of them a trigger.
         /// </summary>
         internal static void SimulateForHost(float dt)
@@ -290,79 +290,6 @@ namespace UnityEngine
                     && a.min.z <= b.max.z && b.min.z <= a.max.z;
             }
 
-            // ---- points and segments ----
-
-            public static Vector3 ClosestOnSegment(Vector3 p, Vector3 a, Vector3 b)
-            {
-                Vector3 ab = b - a;
-                float len2 = Dot(ab, ab);
-                if (len2 <= 0f)
-                    return a;
-                float t = Dot(p - a, ab) / len2;
-                t = t < 0f ? 0f : (t > 1f ? 1f : t);
-                return a + ab * t;
-            }
-
-            public static float SqrDistancePointSegment(Vector3 p, Vector3 a, Vector3 b)
-            {
-                Vector3 d = p - ClosestOnSegment(p, a, b);
-                return Dot(d, d);
-            }
-
-            /// <summary>Squared distance between segments p1-q1 and p2-q2 (Ericson, Real-Time Collision
-            /// Detection 5.1.9).</summary>
-            public static float SqrDistanceSegmentSegment(Vector3 p1, Vector3 q1, Vector3 p2, Vector3 q2)
-            {
-                Vector3 d1 = q1 - p1;
-                Vector3 d2 = q2 - p2;
-                Vector3 r = p1 - p2;
-                float a = Dot(d1, d1);
-                float e = Dot(d2, d2);
-                float f = Dot(d2, r);
-                float s, t;
-                if (a <= Epsilon && e <= Epsilon)
-                {
-                    return Dot(r, r);
-                }
-                if (a <= Epsilon)
-                {
-                    s = 0f;
-                    t = Clamp01(f / e);
-                }
-                else
-                {
-                    float c = Dot(d1, r);
-                    if (e <= Epsilon)
-                    {
-                        t = 0f;
-                        s = Clamp01(-c / a);
-                    }
-                    else
-                    {
-                        float b = Dot(d1, d2);
-                        float denom = a * e - b * b;
-                        s = denom != 0f ? Clamp01((b * f - c * e) / denom) : 0f;
-                        t = (b * s + f) / e;
-                        if (t < 0f)
-                        {
-                            t = 0f;
-                            s = Clamp01(-c / a);
-                        }
-                        else if (t > 1f)
-                        {
-                            t = 1f;
-                            s = Clamp01((b - c) / a);
-                        }
-                    }
-                }
-                Vector3 c1 = p1 + d1 * s;
-                Vector3 c2 = p2 + d2 * t;
-                Vector3 d = c1 - c2;
-                return Dot(d, d);
-            }
-
-            private static float Clamp01(float v) { return v < 0f ? 0f : (v > 1f ? 1f : v); }
-
             // ---- boxes ----
 
             private static Vector3 ToBoxLocal(PhysicsShape box, Vector3 p)
@@ -384,42 +311,6 @@ namespace UnityEngine
                 Vector3 local = ToBoxLocal(box, p);
                 Vector3 d = local - ClampToBox(box, local);
                 return Dot(d, d);
-            }
-
-            /// <summary>Squared distance between a segment and a box: the distance along the segment is
-            /// convex, so a golden-section search finds its minimum.</summary>
-            public static float SqrDistanceSegmentBox(Vector3 a, Vector3 b, PhysicsShape box)
-            {
-                const float InvPhi = 0.618034f;
-                float lo = 0f, hi = 1f;
-                Vector3 ab = b - a;
-                float x1 = hi - InvPhi * (hi - lo);
-                float x2 = lo + InvPhi * (hi - lo);
-                float f1 = SqrDistancePointBox(a + ab * x1, box);
-                float f2 = SqrDistancePointBox(a + ab * x2, box);
-                for (int i = 0; i < 48 && hi - lo > 1e-7f; i++)
-                {
-                    if (f1 <= f2)
-                    {
-                        hi = x2;
-                        x2 = x1;
-                        f2 = f1;
-                        x1 = hi - InvPhi * (hi - lo);
-                        f1 = SqrDistancePointBox(a + ab * x1, box);
-                    }
-                    else
-                    {
-                        lo = x1;
-                        x1 = x2;
-                        f1 = f2;
-                        x2 = lo + InvPhi * (hi - lo);
-                        f2 = SqrDistancePointBox(a + ab * x2, box);
-                    }
-                }
-                float best = Math.Min(f1, f2);
-                best = Math.Min(best, SqrDistancePointBox(a, box));
-                best = Math.Min(best, SqrDistancePointBox(b, box));
-                return best;
             }
 
             /// <summary>Separating-axis test of two oriented boxes (Ericson 4.4.1).</summary>
@@ -480,52 +371,25 @@ namespace UnityEngine
                     a = b;
                     b = tmp;
                 }
-                // Now a.kind <= b.kind with Box < Sphere < Capsule.
-                switch (a.kind)
+                // Now a.kind <= b.kind with Box < Sphere.
+                if (a.kind == PhysicsShapeKind.Box)
                 {
-                    case PhysicsShapeKind.Box:
-                        switch (b.kind)
-                        {
-                            case PhysicsShapeKind.Box:
-                                return BoxBox(a, b);
-                            case PhysicsShapeKind.Sphere:
-                                return SqrDistancePointBox(b.center, a) <= b.radius * b.radius;
-                            default:
-                                return SqrDistanceSegmentBox(b.p0, b.p1, a) <= b.radius * b.radius;
-                        }
-                    case PhysicsShapeKind.Sphere:
-                        if (b.kind == PhysicsShapeKind.Sphere)
-                        {
-                            Vector3 d = a.center - b.center;
-                            float r = a.radius + b.radius;
-                            return Dot(d, d) <= r * r;
-                        }
-                        else
-                        {
-                            float r = a.radius + b.radius;
-                            return SqrDistancePointSegment(a.center, b.p0, b.p1) <= r * r;
-                        }
-                    default:
-                        {
-                            float r = a.radius + b.radius;
-                            return SqrDistanceSegmentSegment(a.p0, a.p1, b.p0, b.p1) <= r * r;
-                        }
+                    if (b.kind == PhysicsShapeKind.Box)
+                        return BoxBox(a, b);
+                    return SqrDistancePointBox(b.center, a) <= b.radius * b.radius;
                 }
+                Vector3 d = a.center - b.center;
+                float r = a.radius + b.radius;
+                return Dot(d, d) <= r * r;
             }
 
             // ---- rays (dir is a unit vector; a shape containing the origin is not hit) ----
 
             public static bool RayShape(Vector3 origin, Vector3 dir, PhysicsShape shape, out float t)
             {
-                switch (shape.kind)
-                {
-                    case PhysicsShapeKind.Box:
-                        return RayBox(origin, dir, shape, out t);
-                    case PhysicsShapeKind.Sphere:
-                        return RaySphere(origin, dir, shape.center, shape.radius, true, out t);
-                    default:
-                        return RayCapsule(origin, dir, shape, out t);
-                }
+                if (shape.kind == PhysicsShapeKind.Box)
+                    return RayBox(origin, dir, shape, out t);
+                return RaySphere(origin, dir, shape.center, shape.radius, out t);
             }
 
             private static bool RayBox(Vector3 origin, Vector3 dir, PhysicsShape box, out float t)
@@ -567,74 +431,23 @@ namespace UnityEngine
                 return true;
             }
 
-            private static bool RaySphere(Vector3 origin, Vector3 dir, Vector3 center, float radius, bool skipInside, out float t)
+            private static bool RaySphere(Vector3 origin, Vector3 dir, Vector3 center, float radius, out float t)
             {
                 t = 0f;
                 Vector3 oc = origin - center;
                 float b = Dot(oc, dir);
                 float c = Dot(oc, oc) - radius * radius;
                 if (c <= 0f)
-                {
-                    if (skipInside)
-                        return false;
-                }
-                else if (b > 0f)
-                {
+                    return false; // origin inside
+                if (b > 0f)
                     return false; // outside and pointing away
-                }
                 float disc = b * b - c;
                 if (disc < 0f)
                     return false;
                 float tt = -b - (float)Math.Sqrt(disc);
                 if (tt < 0f)
-                {
-                    if (skipInside)
-                        return false;
-                    tt = 0f;
-                }
+                    return false;
                 t = tt;
-                return true;
-            }
-
-            private static bool RayCapsule(Vector3 origin, Vector3 dir, PhysicsShape cap, out float t)
-            {
-                t = 0f;
-                float r = cap.radius;
-                if (SqrDistancePointSegment(origin, cap.p0, cap.p1) <= r * r)
-                    return false;
-                float best = float.PositiveInfinity;
-                float ts;
-                // The capsule is the union of the two end spheres and the cylinder between them: with the
-                // origin outside, its first entry is the earliest entry into one of those parts (a flat end
-                // of the cylinder lies inside an end sphere).
-                if (RaySphere(origin, dir, cap.p0, r, true, out ts) && ts < best)
-                    best = ts;
-                if (RaySphere(origin, dir, cap.p1, r, true, out ts) && ts < best)
-                    best = ts;
-                Vector3 ba = cap.p1 - cap.p0;
-                float baba = Dot(ba, ba);
-                if (baba > Epsilon * Epsilon)
-                {
-                    Vector3 oa = origin - cap.p0;
-                    float bard = Dot(ba, dir);
-                    float baoa = Dot(ba, oa);
-                    float rdoa = Dot(dir, oa);
-                    float oaoa = Dot(oa, oa);
-                    float a = baba - bard * bard;
-                    float b = baba * rdoa - baoa * bard;
-                    float c = baba * oaoa - baoa * baoa - r * r * baba;
-                    float h = b * b - a * c;
-                    if (a > 1e-9f * baba && h >= 0f)
-                    {
-                        float tc = (-b - (float)Math.Sqrt(h)) / a;
-                        float y = baoa + tc * bard;
-                        if (tc >= 0f && y >= 0f && y <= baba && tc < best)
-                            best = tc;
-                    }
-                }
-                if (float.IsPositiveInfinity(best))
-                    return false;
-                t = best;
                 return true;
             }
         }

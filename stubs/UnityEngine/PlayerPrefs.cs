@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.PlayerPrefs, written for this project: ints, floats and strings by key in
+// Stand-in for Unity's UnityEngine.PlayerPrefs, written for this project: ints and strings by key in
 // memory; Save() writes them to PlayerPrefs.json under Host.DataPath, read back on first
 // use after a start (or Host.Reset(keepSavedData: true)). Changes not saved are lost, as when an app is
 // killed.
@@ -14,17 +14,15 @@ namespace UnityEngine
         private sealed class SavedPrefs
         {
             public Dictionary<string, int> ints { get; set; }
-            public Dictionary<string, float> floats { get; set; }
             public Dictionary<string, string> strings { get; set; }
         }
 
         private static readonly JsonSerializerOptions s_Options = new JsonSerializerOptions
         {
-            WriteIndented = true,
-            NumberHandling = System.Text.Json.Serialization.JsonNumberHandling.AllowNamedFloatingPointLiterals
+            WriteIndented = true
         };
 
-        // key -> int, float or string (a key holds one type, as in Unity)
+        // key -> int or string (a key holds one type, as in Unity)
         private static readonly Dictionary<string, object> s_Values = new Dictionary<string, object>();
         private static bool s_Loaded;
 
@@ -55,15 +53,12 @@ namespace UnityEngine
             SavedPrefs saved = new SavedPrefs
             {
                 ints = new Dictionary<string, int>(),
-                floats = new Dictionary<string, float>(),
                 strings = new Dictionary<string, string>()
             };
             foreach (KeyValuePair<string, object> pair in s_Values)
             {
                 if (pair.Value is int)
                     saved.ints[pair.Key] = (int)pair.Value;
-                else if (pair.Value is float)
-                    saved.floats[pair.Key] = (float)pair.Value;
                 else
                     saved.strings[pair.Key] = (string)pair.Value;
             }
@@ -107,8 +102,6 @@ namespace UnityEngine
                     return;
                 if (saved.ints != null)
                     foreach (KeyValuePair<string, int> p in saved.ints) s_Values[p.Key] = p.Value;
-                if (saved.floats != null)
-                    foreach (KeyValuePair<string, float> p in saved.floats) s_Values[p.Key] = p.Value;
                 if (saved.strings != null)
                     foreach (KeyValuePair<string, string> p in saved.strings) s_Values[p.Key] = p.Value;
             }

@@ -1,6 +1,4 @@
 // Stand-in for Unity's UnityEngine.Random, written for this project: System.Random underneath, seedable.
-using System;
-
 namespace UnityEngine
 {
     public static class Random

@@ -3,14 +3,11 @@ namespace UnityEngine
 {
     public struct Rect
     {
-        public float x;
-        public float y;
         public float width;
-        public float height;
 
-        public Rect(float x, float y, float width, float height)
+        public Rect(float width)
         {
-            this.x = x; this.y = y; this.width = width; this.height = height;
+            this.width = width;
         }
     }
 }

@@ -10,10 +10,10 @@ namespace UnityEngine
         /// <summary>Size of the rect (default 100 x 100).</summary>
         public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
 
-        /// <summary>The rect in local space: sizeDelta in size, centred on the pivot.</summary>
+        /// <summary>The rect in local space: sizeDelta in size (its width is what the game reads).</summary>
         public Rect rect
         {
-            get { return new Rect(-m_SizeDelta.x * 0.5f, -m_SizeDelta.y * 0.5f, m_SizeDelta.x, m_SizeDelta.y); }
+            get { return new Rect(m_SizeDelta.x); }
         }
     }
 }

@@ -2,8 +2,6 @@
 // is drawn. Each renderer starts with one material. Reading materials hands back materials owned
 // by this renderer (copied on first read, as Unity instantiates them), so changing them never tints another
 // renderer, including the original of a clone.
-using System;
-
 namespace UnityEngine
 {
     public class Renderer : Component
