@@ -218,8 +218,9 @@ public static class Program {
     }
 
     /// <summary>
-    /// Drags (over 0.4 s, so it is no tap) until the crosshair sits where the camera's line to the
-    /// point crosses the crosshair's depth: TouchController moves it one unit per 50 px at speed 3.
+    /// Drags over 12 frames until the crosshair sits where the camera's line to the point crosses the
+    /// crosshair's depth: TouchController moves it one unit per 50 px at speed 3. (A drag under 20 px
+    /// ends within 0.3 s, so TouchController takes it for a tap and fires.)
     /// </summary>
     public static void AimAt(Vector3 point) {
         Vector3 camera = Camera.main.transform.position;

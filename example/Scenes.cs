@@ -30,6 +30,7 @@ public static class Scenes {
     private static GameObject levelButtonPrefab, coinPrefab, soldierPrefab, droidPrefab, tankPrefab, planePrefab;
     private static GameObject playerRocketPrefab, enemyRocketPrefab, enemyGrenadePrefab, pickupPrefab, civilianPrefab;
     private static GameObject fixedWeaponPrefab, explosionPrefab, effectPrefab;
+    private static GameObject turretPrefab, helicopterPrefab, combatPlanePrefab, parachutePrefab;
 
     /// <summary>Registers every scene name the game loads with its builder.</summary>
     public static void RegisterAll() {
@@ -461,6 +462,26 @@ public static class Scenes {
         }
     }
 
+    /// <summary>
+    /// Parachutes (for the tests): every enemy soldier drops in from that height over its spawn point,
+    /// hanging under the canopy, lands on the ground (Environment) and runs its path from there.
+    /// </summary>
+    public static void AddParachutes(float height) {
+        Obj("Environment").AddComponent<Environment>();
+        EnemySoldierSpawner spawner = Find("EnemySoldierSpawner").GetComponent<EnemySoldierSpawner>();
+        spawner.parachutePrefab = Prefab(ref parachutePrefab, () => {
+            GameObject go = Obj("Parachute");
+            go.AddComponent<Parachute>();
+            Obj("Canopy", go).AddComponent<MeshRenderer>().gameObject.AddComponent<ParachuteRenderer>();
+            Obj("EnemyHolder", go).tag = "EnemyHolder";
+            return go;
+        });
+        foreach (EnemySpawnInfo info in spawner.spawnInfos) {
+            info.fallFromParachute = true;
+            info.transform.position += Vector3.up * height;
+        }
+    }
+
     /// <summary>An enemy path through the given points (the last one is where the enemy shoots).</summary>
     public static EnemyWayPointHolder Path(string name, params Vector3[] points) {
         GameObject holder = Obj(name);
@@ -601,16 +622,25 @@ public static class Scenes {
 
     /// <summary>Fixed guns at the given spots: they fire in sessions, have a weak point, and explode.</summary>
     public static FixedWeaponSpawner AddFixedWeapons(params Vector3[] spots) {
-        FixedWeaponSpawner spawner = Obj("FixedWeapons").AddComponent<FixedWeaponSpawner>();
-        spawner.spawnPrefab = Prefab(ref fixedWeaponPrefab, () => {
-            GameObject go = MachinePrefab<FixedWeapon>("FixedWeapon", new Vector3(2, 2, 2), false);
+        return AddFixedGuns("FixedWeapon", ref fixedWeaponPrefab, false, spots);
+    }
+
+    /// <summary>Fixed guns whose turret turns to the player, then its barrel, before each fire.</summary>
+    public static FixedWeaponSpawner AddTurrets(params Vector3[] spots) {
+        return AddFixedGuns("Turret", ref turretPrefab, true, spots);
+    }
+
+    private static FixedWeaponSpawner AddFixedGuns(string name, ref GameObject slot, bool turret, Vector3[] spots) {
+        FixedWeaponSpawner spawner = Obj(name + "s").AddComponent<FixedWeaponSpawner>();
+        spawner.spawnPrefab = Prefab(ref slot, () => {
+            GameObject go = MachinePrefab<FixedWeapon>(name, new Vector3(2, 2, 2), false, turret);
             MachineBehavior machine = go.GetComponent<MachineBehavior>();
             machine.bulletHitImpact = go.AddComponent<BulletHitImpact>();
             return go;
         });
         spawner.spawnInfos = new Transform[spots.Length];
         for (int i = 0; i < spots.Length; i++) {
-            spawner.spawnInfos[i] = At(Obj("FixedWeaponSpot" + (i + 1), spawner.gameObject), spots[i].x, spots[i].y, spots[i].z).transform;
+            spawner.spawnInfos[i] = At(Obj(name + "Spot" + (i + 1), spawner.gameObject), spots[i].x, spots[i].y, spots[i].z).transform;
         }
         return spawner;
     }
@@ -636,12 +666,47 @@ public static class Scenes {
 
     /// <summary>A boss tank that patrols its route, stops in the shooting area to fire, and explodes.</summary>
     public static BossManager AddTankBoss(int bossCount = 1) {
+        return AddMachineBoss(Prefab(ref tankPrefab, () => MachinePrefab<Tank>("Tank", new Vector3(4, 2.5f, 6), true)),
+            new Vector3(-20, 0, 30), bossCount, MachinePath("TankRoute", new Vector3(-20, 0, 30), new Vector3(-4, 0, 28), new Vector3(4, 0, 28), new Vector3(20, 0, 30)));
+    }
+
+    /// <summary>A boss combat plane that patrols its route back and forth, firing as it crosses the shooting area.</summary>
+    public static BossManager AddCombatPlaneBoss(int bossCount = 1) {
+        return AddMachineBoss(Prefab(ref combatPlanePrefab, () => {
+            GameObject go = MachinePrefab<CombatPlane>("CombatPlane", new Vector3(6, 1.5f, 4), true);
+            go.GetComponent<MachineShootingSectionMovement>().stopOnEnterShootingArea = false;
+            // A short idle, so it fires within one crossing of the area.
+            MachineWeapon weapon = go.GetComponentInChildren<MachineWeapon>();
+            weapon.IDLE_MODE_MIN_INTERVAL = 1;
+            weapon.IDLE_MODE_MAX_INTERVAL = 2;
+            return go;
+        }), new Vector3(-14, 5, 36), bossCount, MachinePath("PlaneRoute", new Vector3(-14, 5, 36), new Vector3(-12, 5, 36), new Vector3(12, 5, 36), new Vector3(14, 5, 36)));
+    }
+
+    /// <summary>
+    /// A boss helicopter in its rig: it hovers over the ground its ray meets, strafes, fires in
+    /// sessions, and spins, explodes and takes its rig away.
+    /// </summary>
+    public static BossManager AddHelicopterBoss(int bossCount = 1) {
+        // The ground its hover ray meets (on the Default layer, which shots pass).
+        At(Obj("Ground"), 0, -0.5f, 30).AddComponent<BoxCollider>().size = new Vector3(80, 1, 80);
+        return AddMachineBoss(Prefab(ref helicopterPrefab, () => {
+            GameObject rig = Obj("HelicopterRig");
+            GameObject go = MachinePrefab<Helicopter>("Helicopter", new Vector3(5, 2, 5), false);
+            go.transform.SetParent(rig.transform, false);
+            // Drag settles its hover and strafing.
+            go.AddComponent<Rigidbody>().drag = 2;
+            go.AddComponent<HelicopterMovement>().propeller = Obj("Propeller", go);
+            go.GetComponent<Helicopter>().hoveringSound = Audio(go);
+            return rig;
+        }), new Vector3(0, 4, 35), bossCount);
+    }
+
+    private static BossManager AddMachineBoss(GameObject prefab, Vector3 spawn, int bossCount, params MachineWayPointHolder[] routes) {
         MachineSpawner spawner = Obj("BossSpawner").AddComponent<MachineSpawner>();
-        spawner.spawnPrefab = Prefab(ref tankPrefab, () => MachinePrefab<Tank>("Tank", new Vector3(4, 2.5f, 6), true));
-        spawner.spawnInfo = At(Obj("BossSpawnPoint", spawner.gameObject), -20, 0, 30).transform;
-        spawner.wayPointHolderList = new MachineWayPointHolder[] {
-            MachinePath("TankRoute", new Vector3(-20, 0, 30), new Vector3(-4, 0, 28), new Vector3(4, 0, 28), new Vector3(20, 0, 30))
-        };
+        spawner.spawnPrefab = prefab;
+        spawner.spawnInfo = At(Obj("BossSpawnPoint", spawner.gameObject), spawn.x, spawn.y, spawn.z).transform;
+        spawner.wayPointHolderList = routes;
         return AddBossManager(spawner, bossCount);
     }
 
@@ -685,10 +750,10 @@ public static class Scenes {
 
     /// <summary>
     /// A machine: a Shootable body with health and a weak point, a gun firing at the player in
-    /// sessions with its attack bar, damage smoke, flash, shake and explosion; with a patrol along
-    /// the route its spawner gives when moving.
+    /// sessions with its attack bar (a turret that turns to the player first, when turret), damage
+    /// smoke, flash, shake and explosion; with a patrol along the route its spawner gives when moving.
     /// </summary>
-    private static GameObject MachinePrefab<T>(string name, Vector3 size, bool moving) where T : MachineBehavior {
+    private static GameObject MachinePrefab<T>(string name, Vector3 size, bool moving, bool turret = false) where T : MachineBehavior {
         GameObject root = Obj(name);
         root.layer = LayerMask.NameToLayer("Shootable");
         BoxCollider body = root.AddComponent<BoxCollider>();
@@ -728,7 +793,15 @@ public static class Scenes {
 
         GameObject gun = Obj("Gun", root);
         gun.transform.localPosition = new Vector3(0, size.y, size.z / 2);
-        MachineWeapon weapon = gun.AddComponent<MachineWeapon>();
+        MachineWeapon weapon;
+        if (turret) {
+            MachineTurretWeapon turretWeapon = gun.AddComponent<MachineTurretWeapon>();
+            turretWeapon.turret = gun;
+            turretWeapon.barrelHolder = Obj("Barrel", gun);
+            weapon = turretWeapon;
+        } else {
+            weapon = gun.AddComponent<MachineWeapon>();
+        }
         MachineGunFire fire = gun.AddComponent<MachineGunFire>();
         fire.muzzleFlash = Add<ParticleSystem>(gun, "GunMuzzleFlash");
         fire.autoShotAudioSource = Audio(gun);

@@ -331,6 +331,39 @@ public class BattleTests : GameTest {
     }
 
     [Theory]
+    [InlineData("parachute")]
+    [InlineData("crouch")]
+    public void SoldierReachesItsSpotByParachuteOrCrouchesThereBetweenRounds(string move) {
+        StartBattle(1, () => {
+            Hands.Tough();
+            Hands.Spawner().spawnSetting.max_enemy_count_on_screen = 1;
+            if (move == "parachute") {
+                Scenes.AddParachutes(20);
+            } else {
+                foreach (EnemySpawnInfo info in Hands.Spawner().spawnInfos) {
+                    info.movePathList[0].GetComponentInChildren<EnemyWayPoint>().crouchable = true;
+                }
+            }
+        });
+        EnemySoldier soldier = null;
+        Program.WaitFor("a soldier", () => (soldier = Find<EnemySoldier>()) != null, 3);
+        Vector3 spot = soldier.GetRespawnInfo().spawnInfo.movePathList[0].wayPoints[0].transform.position;
+        if (move == "parachute") {
+            Program.WaitFor("the soldier to hang under its canopy", () => soldier.HasParachute(), 0.5f);
+            Assert.True(soldier.transform.position.y > 10, "in the air at " + soldier.transform.position);
+        }
+        Program.WaitFor("the soldier at its spot", () => soldier.IsShootStarted(), 10);
+        Assert.True(Vector3.Distance(spot, soldier.transform.position) < 0.1f, "shoots from " + soldier.transform.position);
+        if (move == "crouch") {
+            Program.WaitFor("the soldier to crouch after its fire", () => Program.Get<bool>(soldier, "crouched"), 15);
+            Program.WaitFor("the soldier to stand and charge again", () => !Program.Get<bool>(soldier, "crouched"), 3.1f);
+            Assert.True(Program.Get<bool>(soldier.GetComponent<EnemyProgress>(), "progressStarted"));
+            Assert.True(soldier.gameObject.activeSelf && Vector3.Distance(spot, soldier.transform.position) < 0.1f);
+        }
+        Assert.Equal(0, Host.ErrorCount);
+    }
+
+    [Theory]
     [InlineData(true)]
     [InlineData(false)]
     public void EnemyRocketAndGrenadeHitPlayerForFifty(bool rocket) {

@@ -63,37 +63,88 @@ internal static class Play {
 
 /// <summary>Jobs 24-29 and 33: machines, air attack, bosses, civilians, barrels, hearts, ambient effects.</summary>
 public class BattleWorldTests : GameTest {
-    [Fact]
-    public void Job24_MachinesPatrolFireTakeWeakPointHitsAndExplode() {
+    [Theory]
+    [InlineData("Tank")]
+    [InlineData("Helicopter")]
+    [InlineData("CombatPlane")]
+    [InlineData("Turret")]
+    [InlineData("FixedWeapon")]
+    public void Job24_MachinesPatrolFireTakeWeakPointHitsAndExplode(string kind) {
         BossManager boss = null;
         StartBattle(1, () => {
             Play.Tough();
-            boss = Scenes.AddTankBoss();
-            Scenes.AddFixedWeapons(new Vector3(-8, 4, 22)).spawnPrefab.GetComponent<FixedWeapon>().health = 50;
+            Hands.NoSoldiers();
+            Vector3 spot = new Vector3(-8, 4, 22);
+            switch (kind) {
+                case "Tank": boss = Scenes.AddTankBoss(); break;
+                case "Helicopter": boss = Scenes.AddHelicopterBoss(); break;
+                case "CombatPlane": boss = Scenes.AddCombatPlaneBoss(); break;
+                case "Turret": Scenes.AddTurrets(spot); break;
+                default: Scenes.AddFixedWeapons(spot); break;
+            }
         });
         PlayerHealth player = Find<PlayerHealth>();
-        Tank tank = null;
-        Program.WaitFor("the tank", () => (tank = Find<Tank>()) != null, 2);
-        MachineShootingSectionMovement patrol = tank.GetComponent<MachineShootingSectionMovement>();
-        Program.WaitFor("the tank to reach its shooting area", () => patrol.inShootingArea, 15);
-        Vector3 area = boss.machineSpawner.wayPointHolderList[0].GetWayPoints()[1].transform.position;
-        Assert.True((tank.transform.position - area).magnitude < 0.5f, "the tank patrolled to its shooting area");
-        ParticleSystem tankGun = tank.GetComponentInChildren<MachineGunFire>().muzzleFlash;
-        Program.WaitFor("the tank to fire", () => tankGun.isPlaying, 20);
+        MachineBehavior machine = null;
+        Program.WaitFor("the machine", () => (machine = Find<MachineBehavior>()) != null, 2);
+        ParticleSystem gun = machine.GetComponentInChildren<MachineGunFire>().muzzleFlash;
+        Program.WaitFor("the machine to fire", () => gun.isPlaying, 20);
+        Assert.True(InShootingSession(machine, boss), kind + " fired at " + machine.transform.position);
         int before = player.GetRemainHealthRatio();
-        Program.WaitFor("the burst to end", () => !tankGun.isPlaying, 2);
+        Program.WaitFor("the burst to end", () => !gun.isPlaying, 2);
         Assert.True(player.GetRemainHealthRatio() <= before - 3, "the burst hit the player");
 
-        FixedWeapon gun = Find<FixedWeapon>();
-        MachineHealth gunHealth = gun.GetComponent<MachineHealth>();
-        Play.Shoot(gun.transform.position + new Vector3(0, 1, 0));
-        Assert.Equal(40, gunHealth.GetCurrentHealth());
-        Play.Shoot(gun.transform.position + new Vector3(0, 2.6f, 0));
-        Assert.Equal(20, gunHealth.GetCurrentHealth());
-        Program.Tap();
-        Program.WaitFor("the explosion", () => gun.explosion.GetComponent<ParticleSystem>().isPlaying, 1);
-        Program.WaitFor("the wreck to go", () => !gun.gameObject.activeSelf, 2);
+        MachineHealth health = machine.machineHealth;
+        // Worn down (the bosses have 1800 to 4000).
+        health.currentHealth = 50;
+        Transform weakPoint = machine.GetComponentInChildren<MachineWeakPoint>().transform;
+        ShootStill(() => machine.transform.position + machine.transform.up);
+        Assert.Equal(40, health.GetCurrentHealth());
+        ShootStill(() => weakPoint.position);
+        Assert.Equal(20, health.GetCurrentHealth());
+        ShootStill(() => weakPoint.position);
+        Program.WaitFor("the explosion", () => machine.explosion.GetComponent<ParticleSystem>().isPlaying, 2);
+        Program.WaitFor("the wreck to go", () => !machine.gameObject.activeInHierarchy, 2);
         Assert.Equal(0, Host.ErrorCount);
+    }
+
+    /// <summary>
+    /// Where each kind fires from: the tank stopped at its shooting area, the plane crossing its
+    /// area, the helicopter hovering away from its spawn, the turret turned to the player.
+    /// </summary>
+    private static bool InShootingSession(MachineBehavior machine, BossManager boss) {
+        Vector3 at = machine.transform.position;
+        MachineShootingSectionMovement patrol = machine.GetComponent<MachineShootingSectionMovement>();
+        MachineTurretWeapon turret = machine.GetComponentInChildren<MachineTurretWeapon>();
+        if (machine is Tank) {
+            Vector3 area = boss.machineSpawner.wayPointHolderList[0].GetWayPoints()[1].transform.position;
+            return patrol.inShootingArea && Vector3.Distance(at, area) < 0.5f;
+        }
+        if (machine is Helicopter) {
+            return at.y > 1 && at.y < 6 && Vector3.Distance(at, boss.machineSpawner.spawnInfo.position) > 1;
+        }
+        if (turret != null) {
+            Vector3 facing = turret.turret.transform.forward, toPlayer = Find<Player>().transform.position - turret.turret.transform.position;
+            facing.y = toPlayer.y = 0;
+            return Vector3.Dot(facing.normalized, toPlayer.normalized) > 0.9998f;
+        }
+        return patrol == null || patrol.inShootingArea;
+    }
+
+    /// <summary>
+    /// Aims at the point, coming from above it so the aim is a drag and not a tap, until the point
+    /// held still meanwhile, then taps.
+    /// </summary>
+    private static void ShootStill(Func<Vector3> point) {
+        for (int aim = 0; ; aim++) {
+            Assert.True(aim < 60, "the target never held still");
+            Program.AimAt(point() + Vector3.up * 3);
+            Vector3 at = point();
+            Program.AimAt(at);
+            if (Vector3.Distance(at, point()) < 0.2f) {
+                break;
+            }
+        }
+        Program.Tap();
     }
 
     [Fact]
