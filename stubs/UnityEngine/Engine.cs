@@ -36,7 +36,7 @@ namespace UnityEngine
 
         private sealed class InvokeEntry
         {
-            public MonoBehaviour target;
+            public MonoBehaviour target; // null for the engine's own timers (After)
             public string name;
             public Action action;
             public double due;
@@ -62,15 +62,6 @@ namespace UnityEngine
 
         private static readonly List<CoroutineState> s_Coroutines = new List<CoroutineState>();
 
-        private sealed class Timer
-        {
-            public double due;
-            public Action action;
-            public long seq;
-            public bool done;
-        }
-
-        private static readonly List<Timer> s_Timers = new List<Timer>();
         private static readonly List<Object> s_DestroyQueue = new List<Object>();
 
         private sealed class SceneLoad
@@ -522,7 +513,7 @@ namespace UnityEngine
             HashSet<GameObject> set = new HashSet<GameObject>(tree, ReferenceEqualityComparer.Instance);
             foreach (InvokeEntry e in s_Invokes)
             {
-                if (set.Contains(e.target.m_GameObject))
+                if (e.target != null && set.Contains(e.target.m_GameObject))
                     e.done = true;
             }
             foreach (CoroutineState c in s_Coroutines)
@@ -809,7 +800,7 @@ namespace UnityEngine
             s_Updaters.RemoveAll(m => m.m_Destroyed);
             s_FixedUpdaters.RemoveAll(m => m.m_Destroyed);
             s_PendingStart.RemoveAll(m => m.m_Destroyed);
-            s_Invokes.RemoveAll(e => e.done || e.target.m_Destroyed);
+            s_Invokes.RemoveAll(e => e.done || (e.target != null && e.target.m_Destroyed));
             s_Coroutines.RemoveAll(c => c.done || c.owner.m_Destroyed);
         }
 
@@ -873,7 +864,7 @@ namespace UnityEngine
                 {
                     if (e.done)
                         continue;
-                    if (e.target.m_Destroyed)
+                    if (e.target != null && e.target.m_Destroyed)
                     {
                         e.done = true;
                         continue;
@@ -885,7 +876,7 @@ namespace UnityEngine
                     Call(e.action, e.target, "Invoke(\"" + e.name + "\")");
                 }
             }
-            s_Invokes.RemoveAll(e => e.done || e.target.m_Destroyed);
+            s_Invokes.RemoveAll(e => e.done || (e.target != null && e.target.m_Destroyed));
         }
 
         // ---------------------------------------------------------------- coroutines
@@ -1011,13 +1002,12 @@ namespace UnityEngine
 
         // ---------------------------------------------------------------- timers
 
-        /// <summary>Runs action after scaledDelay seconds of scaled time, on the frame loop (after the
-        /// coroutines of that frame). Host.Reset clears pending timers.</summary>
+        /// <summary>Runs action after scaledDelay seconds of scaled time, with the Invokes of that frame.
+        /// Host.Reset clears pending timers.</summary>
         internal static void After(float scaledDelay, Action action)
         {
-            if (action == null)
-                throw new ArgumentNullException("action");
-            s_Timers.Add(new Timer { due = Time.s_Time + Math.Max(0f, scaledDelay), action = action, seq = ++s_Seq });
+            s_Invokes.Add(new InvokeEntry { name = "a timed engine callback", action = action,
+                due = Time.s_Time + Math.Max(0f, scaledDelay), seq = ++s_Seq });
         }
 
         private static readonly List<KeyValuePair<int, Action>> s_NextFrame = new List<KeyValuePair<int, Action>>();
@@ -1044,39 +1034,6 @@ namespace UnityEngine
                     ReportException(e, null, "a service's answer");
                 }
             }
-        }
-
-        private static void TimerPass()
-        {
-            if (s_Timers.Count == 0)
-                return;
-            double now = Time.s_Time + TimeEpsilon;
-            List<Timer> due = null;
-            foreach (Timer t in s_Timers)
-            {
-                if (!t.done && t.due <= now)
-                {
-                    if (due == null)
-                        due = new List<Timer>();
-                    due.Add(t);
-                }
-            }
-            if (due == null)
-                return;
-            due.Sort((a, b) => a.due != b.due ? a.due.CompareTo(b.due) : a.seq.CompareTo(b.seq));
-            foreach (Timer t in due)
-            {
-                t.done = true;
-                try
-                {
-                    t.action();
-                }
-                catch (Exception e)
-                {
-                    ReportException(e, null, "a timed engine callback");
-                }
-            }
-            s_Timers.RemoveAll(t => t.done);
         }
 
         // ---------------------------------------------------------------- messages
@@ -1310,7 +1267,6 @@ namespace UnityEngine
                 UpdatePass();
                 InvokePass();
                 CoroutinePass();
-                TimerPass();
                 LaterPass();
                 ProcessDestroys();
                 Compact();
@@ -1344,7 +1300,6 @@ namespace UnityEngine
             s_BuildCreated.Clear();
             s_Invokes.Clear();
             s_Coroutines.Clear();
-            s_Timers.Clear();
             s_NextFrame.Clear();
             s_DestroyQueue.Clear();
             s_Scenes.Clear();
