@@ -603,28 +603,25 @@ namespace UnityEngine
 
         private static void FixedUpdatePass()
         {
-            int n = s_FixedUpdaters.Count;
-            MonoBehaviour[] buf = Snapshot(s_FixedUpdaters, ref s_FixedBuffer);
-            for (int i = 0; i < n; i++)
-            {
-                MonoBehaviour mb = buf[i];
-                if (mb.m_Destroyed || !mb.m_Started || !mb.m_Enabled || !IsLive(mb.m_GameObject))
-                    continue;
-                Call(mb.m_Magic.fixedUpdate, mb, "FixedUpdate");
-            }
-            Array.Clear(buf, 0, n);
+            MessagePass(s_FixedUpdaters, ref s_FixedBuffer, m => m.fixedUpdate, "FixedUpdate");
         }
 
         private static void UpdatePass()
         {
-            int n = s_Updaters.Count;
-            MonoBehaviour[] buf = Snapshot(s_Updaters, ref s_UpdateBuffer);
+            MessagePass(s_Updaters, ref s_UpdateBuffer, m => m.update, "Update");
+        }
+
+        /// <summary>Calls the picked message on a snapshot of the list: started, enabled, live scripts only.</summary>
+        private static void MessagePass(List<MonoBehaviour> list, ref MonoBehaviour[] buffer, Func<Magic, Action> pick, string where)
+        {
+            int n = list.Count;
+            MonoBehaviour[] buf = Snapshot(list, ref buffer);
             for (int i = 0; i < n; i++)
             {
                 MonoBehaviour mb = buf[i];
                 if (mb.m_Destroyed || !mb.m_Started || !mb.m_Enabled || !IsLive(mb.m_GameObject))
                     continue;
-                Call(mb.m_Magic.update, mb, "Update");
+                Call(pick(mb.m_Magic), mb, where);
             }
             Array.Clear(buf, 0, n);
         }
