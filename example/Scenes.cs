@@ -202,21 +202,22 @@ public static class Scenes {
         sceneManager.loading = Hidden(Obj("Loading"));
         sceneManager.loadingProgressImage = Add<Image>(sceneManager.loading, "LoadingProgress");
         Btn(null, "StartBattle", sceneManager.StartBattleLevel);
-        LoadAmmunition minigun = AmmunitionLoader(WeaponType.Minigun, 100, 20);
-        LoadAmmunition rpg = AmmunitionLoader(WeaponType.RPG, 100, 5);
+        // The shop and both loaders share the one coin label.
+        LoadAmmunition minigun = AmmunitionLoader(WeaponType.Minigun, 100, 20, shop.remainStarCoinText);
+        LoadAmmunition rpg = AmmunitionLoader(WeaponType.RPG, 100, 5, shop.remainStarCoinText);
         minigun.otherWeaponLoadButton = Find("Load" + WeaponType.RPG).GetComponent<Button>();
         rpg.otherWeaponLoadButton = Find("Load" + WeaponType.Minigun).GetComponent<Button>();
 
         AddBackButtonInterceptor(shop, messagePanel);
     }
 
-    private static LoadAmmunition AmmunitionLoader(WeaponType type, int starCoins, int bullets) {
+    private static LoadAmmunition AmmunitionLoader(WeaponType type, int starCoins, int bullets, Text coinLabel) {
         GameObject go = Obj("Ammunition" + type);
         LoadAmmunition loader = go.AddComponent<LoadAmmunition>();
         loader.weaponType = type;
         loader.ONE_TIME_SPEND_STARCOIN_COUNT = starCoins;
         loader.ONE_TIME_LOAD_BULLET_COUNT = bullets;
-        loader.remainStarCoinText = Add<Text>(go, "RemainStarCoin" + type);
+        loader.remainStarCoinText = coinLabel;
         loader.oneTimeSpendStarCoinText = Add<Text>(go, "SpendStarCoin" + type);
         loader.oneTimeLoadBulletCountText = Add<Text>(go, "LoadBulletCount" + type);
         loader.loadedBulletCountText = Add<Text>(go, "LoadedBulletCount" + type);
@@ -415,6 +416,7 @@ public static class Scenes {
             button.weaponImage = Add<Image>(button.gameObject, "Weapon" + types[i]);
             button.frameImage = Add<Image>(button.gameObject, "Frame" + types[i]);
             button.remainBulletCountText = Add<Text>(button.gameObject, "RemainBullets" + types[i]);
+            button.remainImage = Add<Image>(button.gameObject, "RemainGauge" + types[i]);
             button.clickAudio = Audio(button.gameObject);
             button.defaultOverlaySprite = new Sprite();
             button.selectedOverlaySprite = new Sprite();

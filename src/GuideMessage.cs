@@ -20,8 +20,7 @@ public class GuideMessage : MonoBehaviour
 		{
 			return;
 		}
-		// The count is always 0 here, so the message always says 0 star coins.
-		int starCoin = 0; 
+		int starCoin = PrefUtil.GetInstance().GetTotalPoint();
 		String desc = LocalizationManager.instance.GetLocalizedText("use_starcoin", "You have ### star coins. \n Load ammunition with your star coin\nand prepare for a battle.");
 		desc = desc.Replace( "###", starCoin.ToString() );
 		String okText = LocalizationManager.instance.GetLocalizedText( "ok", "Ok" );

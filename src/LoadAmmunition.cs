@@ -83,7 +83,7 @@ public class LoadAmmunition : MonoBehaviour
             return ;
         }
 
-        remainStarCoin  = 0;
+        remainStarCoin  = PrefUtil.GetInstance().GetTotalPoint();
         Debug.Log("remain " + remainStarCoin);
 
         // Without enough coins the shop opens instead, if a ShopManager exists in the scene.
@@ -141,6 +141,8 @@ public class LoadAmmunition : MonoBehaviour
         // nothing.
         WeaponManager.instance.SetRemainBulletCount(weaponType, targetBulletCount);
         PrefUtil.GetInstance().SetOnceLoadAmmunition();
+        PrefUtil.GetInstance().SetTotalPoint(targetStarCoin);
+        PrefUtil.GetInstance().Save();
 
         otherWeaponLoadButton.enabled   = true;
     }

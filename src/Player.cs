@@ -14,14 +14,12 @@ public class Player : MonoBehaviour {
 
     private PlayerHealth playerHealth;
     private PlayerShoot playerShoot;
-    private WeaponSwitcher weaponSwitcher;
     private GameController gameController;
     private CameraShake cameraShake;
 
     void Awake() {
         playerHealth = GetComponent<PlayerHealth>();
         playerShoot = GetComponentInChildren<PlayerShoot>();
-        weaponSwitcher = FindObjectOfType<WeaponSwitcher>();
         gameController = FindObjectOfType<GameController>();
         cameraShake = FindObjectOfType<CameraShake>();
     }
@@ -85,12 +83,10 @@ public class Player : MonoBehaviour {
     }
 
     /// <summary>
-    /// False when the weapon is out of ammunition; the current weapon then stays. Any auto fire
-    /// stops either way.
+    /// False when the weapon is out of ammunition; the current weapon then stays.
     /// </summary>
     public bool ChangeWeapon(WeaponType weaponType) {
-        playerShoot.StopAutoShoot();
-        return weaponSwitcher.ChangeWeapon(weaponType);
+        return playerShoot.ChangeWeapon(weaponType);
     }
 
     /// <summary>

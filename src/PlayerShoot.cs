@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Fires the weapon selected in WeaponSwitcher for Player, with the camera shake and crosshair pump
-/// of each shot, and goes back to the AK when a weapon runs out of ammunition.
+/// Fires the weapon selected in WeaponSwitcher for Player, with the camera shake, field-of-view
+/// pulse and crosshair pump of each shot, and goes back to the AK when a weapon runs out of
+/// ammunition.
 /// </summary>
 public class PlayerShoot : MonoBehaviour {
     /// <summary>
@@ -13,6 +14,7 @@ public class PlayerShoot : MonoBehaviour {
     private WeaponSwitcher weaponSwitcher;
     private CameraShake cameraShake;
     private CrosshairMovement crosshairMovement;
+    private CameraController cameraController;
 
     /// <summary>
     /// The weapon firing automatically, or null; a second start while it is set does nothing.
@@ -24,6 +26,7 @@ public class PlayerShoot : MonoBehaviour {
         weaponSwitcher = FindObjectOfType<WeaponSwitcher>();
         cameraShake = FindObjectOfType<CameraShake>();
         crosshairMovement = FindObjectOfType<CrosshairMovement>();
+        cameraController = FindObjectOfType<CameraController>();
     }
 
     public ParticleSystem GetHitImpactParticle() {
@@ -55,6 +58,9 @@ public class PlayerShoot : MonoBehaviour {
         if (cameraShake != null) {
             cameraShake.StartShake(singleShootShakeSize);
         }
+        if (cameraController != null) {
+            cameraController.Pump();
+        }
     }
 
     /// <summary>
@@ -78,6 +84,9 @@ public class PlayerShoot : MonoBehaviour {
         if (crosshairMovement != null) {
             crosshairMovement.StartSizePumpAnimation();
         }
+        if (cameraController != null) {
+            cameraController.StartPumping();
+        }
     }
 
     public void StopAutoShoot() {
@@ -93,14 +102,32 @@ public class PlayerShoot : MonoBehaviour {
         if (crosshairMovement != null) {
             crosshairMovement.StopSizePumpAnimation();
         }
+        if (cameraController != null) {
+            cameraController.StopPumping();
+        }
     }
 
     /// <summary>
     /// Selects the AK, which never runs out.
     /// </summary>
     public void SetInitialWeapon() {
+        ChangeWeapon(WeaponType.AK);
+    }
+
+    /// <summary>
+    /// False when the weapon is out of ammunition; the current weapon then stays. Any auto fire
+    /// stops either way. A chosen weapon gives the crosshair its colour, and its ammunition gauge
+    /// when its ammunition is limited.
+    /// </summary>
+    public bool ChangeWeapon(WeaponType weaponType) {
         StopAutoShoot();
-        weaponSwitcher.ChangeWeapon(WeaponType.AK);
+        bool changed = weaponSwitcher.ChangeWeapon(weaponType);
+        Weapon weapon = weaponSwitcher.GetSelectedWeapon();
+        if (changed && crosshairMovement != null) {
+            crosshairMovement.SetColor(weapon.GetRepresentativeColor());
+            crosshairMovement.ShowRemainBulletProgress(!weapon.HasUnlimitedBullets());
+        }
+        return changed;
     }
 
     public void SaveEachWeaponRemainCount() {

@@ -58,7 +58,7 @@ public class ShopManager : BackButtonHandleBehavior, IAPListener, ADListener
 
     private void LoadSavedData()
     {
-        int remainCoin  = 0;
+        int remainCoin  = PrefUtil.GetInstance().GetTotalPoint();
         remainStarCoinText.text     = remainCoin.ToString();
     }
 
@@ -140,7 +140,7 @@ public class ShopManager : BackButtonHandleBehavior, IAPListener, ADListener
             return ;
         }
 
-        int remainCoin  = 0;
+        int remainCoin  = PrefUtil.GetInstance().GetTotalPoint();
         prevStarCoin       = remainCoin;
 
         // An unknown product id adds nothing, so the effect is not started.
@@ -153,6 +153,8 @@ public class ShopManager : BackButtonHandleBehavior, IAPListener, ADListener
         else if( productId == IAPManager.STAR_COIN_300 ) {
             remainCoin  += IAPManager.REAL_VALUE_START_COIN_300;
         }
+        PrefUtil.GetInstance().SetTotalPoint(remainCoin);
+        PrefUtil.GetInstance().Save();
 
         HideMenu();
         remainStarCoinText.text     = remainCoin.ToString();
@@ -231,10 +233,12 @@ public class ShopManager : BackButtonHandleBehavior, IAPListener, ADListener
     {
         // A finished ad grants 100 coins. A skipped or failed ad leaves the counters as they were.
         if( result == ShowResult.Finished ) {
-            int remainCoin  = 0;
+            int remainCoin  = PrefUtil.GetInstance().GetTotalPoint();
             prevStarCoin       = remainCoin;
 
             remainCoin  += 100;
+            PrefUtil.GetInstance().SetTotalPoint(remainCoin);
+            PrefUtil.GetInstance().Save();
 
             chargedStarCoin             = remainCoin;
             remainStarCoinText.text     = remainCoin.ToString();

@@ -58,6 +58,9 @@ public class BattleTests : GameTest {
         EnemySoldier soldier = Hands.WaitReadyEnemy();
         EnemyHealth health = soldier.GetComponent<EnemyHealth>();
         Assert.Equal(10, Hands.ShootAt(health, Hands.Body(soldier)));
+        float pumped = Camera.main.fieldOfView;
+        Host.Run(0.1f);
+        Assert.True(pumped < 26 && Camera.main.fieldOfView == 26, "field of view " + pumped + ", then " + Camera.main.fieldOfView);
         Assert.Equal(20, Hands.ShootAt(health, Hands.Head(soldier)));
         Hands.ShootAt(health, Hands.Head(soldier));
         Program.WaitFor("the kill to be counted", () => Hands.Label("EnemyCountText").text == "2", 3);
@@ -73,7 +76,16 @@ public class BattleTests : GameTest {
         Text bullets = Hands.Bullets(WeaponType.Minigun);
         Assert.Equal("20", bullets.text);
 
-        Hands.Hold(1.3f);
+        Host.PointerDown(Program.ScreenX(0.5f), Program.ScreenY(0.5f));
+        Host.Run(1.1f);
+        HashSet<float> pulse = new HashSet<float>();
+        for (int i = 0; i < 12; i++) {
+            Host.Step();
+            pulse.Add(Camera.main.fieldOfView);
+        }
+        Host.PointerUp();
+        Host.Step();
+        Assert.True(pulse.SetEquals(new[] { 25.85f, 26f }) && Camera.main.fieldOfView == 26);
         int shots = 20 - int.Parse(bullets.text);
         // Auto fire starts after 0.3 s, then a shot each 0.15 s (rounded up to whole frames).
         Assert.InRange(shots, 5, 7);
@@ -108,21 +120,25 @@ public class BattleTests : GameTest {
     public void Job18_SwitchWeaponOnlyToOneWithAmmunition() {
         StartBattle(1, Hands.NoSoldiers);
         WeaponSwitcher switcher = Find<WeaponSwitcher>();
-        Host.Click(Scenes.Find("WeaponButtonMinigun"));
+        Host.Click(Scenes.Find("WeaponButtonRPG"));
         Assert.IsType<AK>(Hands.Selected());
-        Assert.False(switcher.weapons[(int)WeaponType.Minigun].gameObject.activeSelf);
+        Assert.False(switcher.weapons[(int)WeaponType.RPG].gameObject.activeSelf);
 
-        Hands.LoadByStars(WeaponType.Minigun);
-        Host.Click(Scenes.Find("WeaponButtonMinigun"));
-        Assert.IsType<MiniGun>(Hands.Selected());
-        Assert.True(switcher.weapons[(int)WeaponType.Minigun].gameObject.activeSelf);
+        Hands.LoadByStars(WeaponType.RPG);
+        Host.Click(Scenes.Find("WeaponButtonRPG"));
+        Assert.IsType<RPG>(Hands.Selected());
+        Assert.True(switcher.weapons[(int)WeaponType.RPG].gameObject.activeSelf);
         Assert.False(switcher.weapons[(int)WeaponType.AK].gameObject.activeSelf);
-        WeaponButton minigunButton = Scenes.Find("WeaponButtonMinigun").GetComponent<WeaponButton>();
-        Assert.Same(minigunButton.selectedFrameSprite, minigunButton.frameImage.sprite);
+        WeaponButton rpgButton = Scenes.Find("WeaponButtonRPG").GetComponent<WeaponButton>();
+        Assert.Same(rpgButton.selectedFrameSprite, rpgButton.frameImage.sprite);
+        SpriteRenderer crosshair = Find<CrosshairMovement>().GetComponent<SpriteRenderer>();
+        Image gauge = Find<CrosshairMovement>().bulletProgressImage;
+        var onRPG = (crosshair.color, gauge.enabled, gauge.fillAmount);
 
         Host.Click(Scenes.Find("WeaponButtonAK"));
         Assert.IsType<AK>(Hands.Selected());
-        Assert.Same(minigunButton.defaultFrameSprite, minigunButton.frameImage.sprite);
+        Assert.Same(rpgButton.defaultFrameSprite, rpgButton.frameImage.sprite);
+        Assert.Equal((Color.red, true, 0.5f, Color.white, false), (onRPG.color, onRPG.enabled, onRPG.fillAmount, crosshair.color, gauge.enabled));
         Assert.Equal(0, Host.ErrorCount);
     }
 

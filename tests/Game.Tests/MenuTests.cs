@@ -178,10 +178,15 @@ public class MenuTests : MenuTest {
     }
 
     [Fact]
-    public void Job05_IntermediateMenuOpensShopWhenCoinsAreShortThenStartsLevel() {
+    public void Job05_IntermediateMenuLoadsWithSavedCoinsOpensShopWhenShortThenStartsLevel() {
+        Prefs.SetTotalPoint(150);
         OpenIntermediateMenu();
-        Assert.False(Shown("ShopMenu"));
         Click("LoadMinigun");
+        Host.Run(1);
+        Assert.False(Shown("ShopMenu"));
+        Assert.Equal(("50", "20", 50), (Scenes.Find("RemainStarCoin").GetComponent<Text>().text,
+            Scenes.Find("LoadedBulletCountMinigun").GetComponent<Text>().text, Prefs.GetTotalPoint()));
+        Click("LoadRPG");
         Assert.True(Shown("ShopMenu"));
         Click("CloseShop");
         Click("StartBattle");
@@ -193,6 +198,7 @@ public class MenuTests : MenuTest {
     [Fact]
     public void Job06_ShopShowsPricesFailsUnpaidBuysRewardsAnAdAndCloses() {
         Host.SetStorePrice(IAPManager.NO_ADS, "$2.49");
+        Prefs.SetTotalPoint(300);
         OpenIntermediateMenu();
         Click("ShopButton");
         Assert.True(Shown("ShopMenu"));
@@ -201,7 +207,7 @@ public class MenuTests : MenuTest {
         Click("Buy_" + IAPManager.STAR_COIN_100);
         Click("Buy_" + IAPManager.NO_ADS);
         Host.Run(1);
-        Assert.Equal("0", Scenes.Find("RemainStarCoin").GetComponent<Text>().text);
+        Assert.Equal("300", Scenes.Find("RemainStarCoin").GetComponent<Text>().text);
         Assert.False(Prefs.IsNoAdsPurchased());
         Assert.True(Shown("Buy_" + IAPManager.NO_ADS));
 
@@ -209,7 +215,13 @@ public class MenuTests : MenuTest {
         Click("RewardAd");
         Host.Run(1);
         Assert.False(Shown("ShopMenu"));
-        Assert.Equal("100", Scenes.Find("RemainStarCoin").GetComponent<Text>().text);
+        Assert.Equal(400, Prefs.GetTotalPoint());
+
+        Host.MakeStorePayForTest(true);
+        Click("ShopButton");
+        Click("Buy_" + IAPManager.STAR_COIN_100);
+        Host.Run(3);
+        Assert.Equal(("2400", 2400), (Scenes.Find("RemainStarCoin").GetComponent<Text>().text, Prefs.GetTotalPoint()));
 
         Click("ShopButton");
         Click("CloseShop");
