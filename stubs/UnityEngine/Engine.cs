@@ -96,8 +96,6 @@ namespace UnityEngine
         }
 
         private static readonly Dictionary<Type, TypeMagic> s_TypeMagic = new Dictionary<Type, TypeMagic>();
-        private static readonly Dictionary<Type, Dictionary<string, MethodInfo>> s_ZeroArgMethods =
-            new Dictionary<Type, Dictionary<string, MethodInfo>>();
 
         private sealed class MessageTargets
         {
@@ -112,31 +110,7 @@ namespace UnityEngine
         // in the class or a base class below MonoBehaviour (engine classes' own members are not messages).
         private static MethodInfo FindZeroArgMethod(Type type, string name)
         {
-            Dictionary<string, MethodInfo> byName;
-            if (!s_ZeroArgMethods.TryGetValue(type, out byName))
-            {
-                byName = new Dictionary<string, MethodInfo>();
-                s_ZeroArgMethods[type] = byName;
-            }
-            MethodInfo found;
-            if (byName.TryGetValue(name, out found))
-                return found;
-            found = null;
-            for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
-            {
-                foreach (MethodInfo m in t.GetMethods(DeclaredInstance))
-                {
-                    if (m.Name == name && !m.IsGenericMethodDefinition && !m.IsAbstract && m.GetParameters().Length == 0)
-                    {
-                        found = m;
-                        break;
-                    }
-                }
-                if (found != null)
-                    break;
-            }
-            byName[name] = found;
-            return found;
+            return GetMessageTargets(type, name).zeroArg;
         }
 
         private static TypeMagic GetTypeMagic(Type type)
