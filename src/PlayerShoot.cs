@@ -122,8 +122,8 @@ public class PlayerShoot : MonoBehaviour {
     public bool ChangeWeapon(WeaponType weaponType) {
         StopAutoShoot();
         bool changed = weaponSwitcher.ChangeWeapon(weaponType);
-        Weapon weapon = weaponSwitcher.GetSelectedWeapon();
         if (changed && crosshairMovement != null) {
+            Weapon weapon = weaponSwitcher.GetSelectedWeapon();
             crosshairMovement.SetColor(weapon.GetRepresentativeColor());
             crosshairMovement.ShowRemainBulletProgress(!weapon.HasUnlimitedBullets());
         }

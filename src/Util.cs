@@ -74,10 +74,6 @@ public static class Util {
     }
 
     public static void ReverseArray(MachineWayPoint[] array) {
-        for (int i = 0, j = array.Length - 1; i < j; i++, j--) {
-            MachineWayPoint temp = array[i];
-            array[i] = array[j];
-            array[j] = temp;
-        }
+        System.Array.Reverse(array);
     }
 }
