@@ -83,11 +83,11 @@ public class GameLevelDataManager : MonoBehaviour {
 
     /// <summary>
     /// Only one level's items are cached. Asking for a different level rebuilds the cache. For an
-    /// unknown level the cache is left as it was and the default is returned.
+    /// unknown level the cache is dropped and the default is returned.
     /// </summary>
     public float GetLevelItem(int level, string key, float defaultValue) {
         float value = defaultValue;
-        if (currentLevel != level) {
+        if (currentLevel != level || currentLevelItemDic == null) {
 
             if (currentLevelItemDic != null) {
                 currentLevelItemDic = null;
