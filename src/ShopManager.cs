@@ -246,8 +246,8 @@ public class ShopManager : BackButtonHandleBehavior, IAPListener, ADListener
 
         HideMenu();
 
-        // After a non-finished result, the values from the previous grant are compared.
-        if( prevStarCoin < chargedStarCoin ) {
+        // Only a finished ad's grant starts the effect.
+        if( result == ShowResult.Finished && prevStarCoin < chargedStarCoin ) {
             Invoke("StartPurchaseEffect", 0.2f);
         }
     }
