@@ -38,10 +38,6 @@ public class StarCoinSpendAnimation : MonoBehaviour
     public void StartSpendCoinAnimation(Vector3 targetPosition)
     {
         starCoinFlyTargetPosition     = targetPosition; 
-
-        // Overrides the passed position. Coins always fly to a point offset by 5 and -5 from this
-        // object.
-        starCoinFlyTargetPosition = new Vector3(transform.position.x + 5, transform.position.y - 5, transform.position.z);
         starCoinFlyAnimationStarted     = true;
     }
 
