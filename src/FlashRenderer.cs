@@ -157,7 +157,8 @@ public class FlashRenderer : MonoBehaviour
 
     void FlashColor(bool flashOn)
     {
-        if (mats == null)
+        // Infrared view owns the emission color, so no flash is drawn over it.
+        if (mats == null || isInfrared)
         {
             return;
         }
@@ -212,6 +213,10 @@ public class FlashRenderer : MonoBehaviour
         flashRepeat = false;
         flashCount = 0;
         isInfrared = infrared;
+        if (mats == null)
+        {
+            return;
+        }
 
         for (int i = 0; i < mats.Length; i++)
         {

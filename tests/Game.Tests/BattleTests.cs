@@ -319,8 +319,13 @@ public class BattleTests : GameTest {
         EnemySoldier soldier = Hands.WaitReadyEnemy();
         Material skin = soldier.normalAppearance.GetComponent<MeshRenderer>().materials[0];
         Color infrared = new Color(0, 0.72f, 0.1f);
+        Program.AimAt(Hands.Body(soldier));
         Host.Click(Scenes.Find("ZoomButton"));
         Host.Step();
+        Assert.Equal(infrared, skin.GetColor("_EmissionColor"));
+        // A hit's flash doesn't cover the infrared tint.
+        Program.Tap();
+        Assert.Equal(20, soldier.GetComponent<EnemyHealth>().GetCurrentHealth());
         Assert.Equal(infrared, skin.GetColor("_EmissionColor"));
         Host.Click(Scenes.Find("ZoomButton"));
         Host.Step();
