@@ -36,6 +36,6 @@ public class ZoomScopeOverlay : MonoBehaviour {
 
     public void Move(float xDiff, float yDiff) {
         // The overlay travels three times the crosshair offset.
-        this.transform.Translate(xDiff * 3, yDiff * 3, this.transform.position.z);
+        this.transform.Translate(xDiff * 3, yDiff * 3, 0);
     }
 }

@@ -159,7 +159,10 @@ public class BattleTests : GameTest {
 
     [Fact]
     public void Job20_ZoomShowsScopeHidesButtonsAndZoomsOut() {
-        StartBattle(1, Hands.NoSoldiers);
+        StartBattle(1, () => {
+            Hands.NoSoldiers();
+            Scenes.Find("ZoomScopeOverlay").transform.position = new Vector3(0, 0, 5);
+        });
         GameObject zoom = Scenes.Find("ZoomButton");
         ZoomScopeOverlay overlay = Find<CanvasProvider>().GetZoomScopeOverlay();
         Host.Click(zoom);
@@ -168,6 +171,9 @@ public class BattleTests : GameTest {
         Assert.Equal(1f, overlay.transform.localScale.x, 2);
         Assert.Equal(8f, Camera.main.fieldOfView, 2);
         Assert.False(Scenes.Find("WeaponButtons").activeSelf);
+        // A zoomed drag moves the scope three times as far as the crosshair, in its own plane.
+        Hands.Drag(100, 0);
+        Assert.True(Vector3.Distance(new Vector3(3, 0, 5), overlay.transform.position) < 0.01f, "scope at " + overlay.transform.position);
 
         Host.Click(zoom);
         Host.Run(0.5f);
