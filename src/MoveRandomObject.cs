@@ -24,7 +24,7 @@ public class MoveRandomObject : MonoBehaviour
         LeanTween.value(this.gameObject, Vector3.zero, randomTarget, duration).setOnUpdate((Vector3 value) =>
         {
             Debug.Log("val " + value);
-            this.transform.Translate(0, 0, 0);
+            this.transform.Translate(value.x, value.y, 0);
         }).setOnComplete(Move);     
     }
 }

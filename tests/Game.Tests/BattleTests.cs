@@ -184,6 +184,14 @@ public class BattleTests : GameTest {
     }
 
     [Fact]
+    public void RandomMoverJittersInItsPlane() {
+        StartBattle(1, () => Host.Create("Mover").AddComponent<MoveRandomObject>());
+        Transform mover = Find<MoveRandomObject>().transform;
+        Host.Run(0.5f);
+        Assert.True(mover.position.z == 0 && mover.position != Vector3.zero, "mover at " + mover.position);
+    }
+
+    [Fact]
     public void Job21_SoldiersSpawnOnScheduleAndWalkToTheirSpot() {
         StartBattle(1, Hands.Tough);
         Host.Run(0.9f);
