@@ -131,7 +131,11 @@ public class PickupManager : BaseBehavior
     int FindNextSpawnIndex()
     {
         // The integer Range excludes its upper bound, so this draws from 0 to Length - 1. An
-        // occupied index causes a new draw.
+        // occupied index causes a new draw; with every index occupied there is none (-1).
+        if (occupiedPositionList.Count >= spawnPositions.Length)
+        {
+            return -1;
+        }
         int nextIndex = UnityEngine.Random.Range(0, spawnPositions.Length);
         if (!isOccupied(nextIndex))
         {

@@ -130,4 +130,15 @@ public class WeaponRuleTests : GameTest {
         Assert.Equal("5", Hands.Bullets(WeaponType.RPG).text);
         Hands.ShootStars(1);
     }
+
+    [Fact]
+    public void MoreStarsAllowedThanSpotsFillEverySpot() {
+        StartBattle(1, () => {
+            Hands.NoSoldiers();
+            Scenes.Find("StarPickups").GetComponent<PickupManager>().maxCountOnScreen = 4;
+        });
+        Host.Run(3);
+        Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<PickupItem>().Count(p => p.spinParticle.activeSelf));
+        Assert.Equal(0, Host.ErrorCount);
+    }
 }
