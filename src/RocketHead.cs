@@ -54,8 +54,8 @@ public class RocketHead : MonoBehaviour {
     }
 
     private void Start() {
-        // Start runs only once, so the 5 second self-hide applies only to the first launch;
-        // Reuse() cancels it on later launches.
+        // Start runs only once; Reuse() cancels this 5 second self-hide and sets it again at
+        // every launch.
         Invoke("DestroyByTime", 5f);
     }
 
@@ -125,8 +125,9 @@ public class RocketHead : MonoBehaviour {
 
     public void Reuse() {
         // Cancels hide timers left from the last flight so they cannot deactivate the reused
-        // rocket.
+        // rocket, then gives this flight its own 5 second self-hide.
         CancelInvoke();
+        Invoke("DestroyByTime", 5f);
         destroyed = false;
         if (meshRenderer != null) {
             meshRenderer.enabled = true;

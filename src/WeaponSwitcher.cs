@@ -34,7 +34,7 @@ public class WeaponSwitcher : MonoBehaviour {
             if(i == changedWeaponIndex)
             {
                 // The weapon is switched on first and switched off again below if it cannot be
-                // chosen.
+                // chosen, unless it is the one already in hand.
                 weapon.gameObject.SetActive(true);
 
                 if (weapon.HasUnlimitedBullets() || remainCount > 0)
@@ -44,7 +44,7 @@ public class WeaponSwitcher : MonoBehaviour {
                     selectedWeapon.OnSelected();
                     changeable = true;
                 }
-                else
+                else if (weapon != selectedWeapon)
                 {
                     weapon.gameObject.SetActive(false);
                 }

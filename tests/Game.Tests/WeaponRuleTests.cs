@@ -35,21 +35,37 @@ public class WeaponRuleTests : GameTest {
     }
 
     [Theory]
-    [InlineData(false)]
-    [InlineData(true)]
-    public void LastRocketFallsBackToAkUnlessPlayerChoseAnotherWeapon(bool switchAway) {
+    [InlineData(null)]
+    [InlineData(WeaponType.Minigun)]
+    [InlineData(WeaponType.RPG)]
+    public void LastRocketFallsBackToAkUnlessPlayerChoseAnotherWeapon(WeaponType? chosen) {
         StartBattle(1, Hands.NoSoldiers);
         Hands.Arm(WeaponType.Minigun, 20);
         Hands.Arm(WeaponType.RPG, 1);
         Program.Tap();
         // The rocket leaves 0.3 s after the tap; the empty report comes 0.2 s later.
         Host.Run(0.32f);
-        if (switchAway) {
-            Host.Click(Scenes.Find("WeaponButtonMinigun"));
+        if (chosen != null) {
+            // The empty RPG chosen again stays in hand until the fall back.
+            Host.Click(Scenes.Find("WeaponButton" + chosen));
+            Assert.True(Hands.Selected().gameObject.activeSelf);
         }
         Host.Run(1);
         Assert.Equal("0", Hands.Bullets(WeaponType.RPG).text);
-        Assert.Equal(switchAway ? WeaponType.Minigun : WeaponType.AK, Hands.Selected().GetWeaponType());
+        Assert.Equal(chosen == WeaponType.Minigun ? WeaponType.Minigun : WeaponType.AK, Hands.Selected().GetWeaponType());
+    }
+
+    [Fact]
+    public void RocketThatHitsNothingHidesFiveSecondsAfterEachLaunch() {
+        StartBattle(1, Hands.NoSoldiers);
+        Hands.Arm(WeaponType.RPG, 5);
+        for (int shot = 0; shot < 2; shot++) {
+            Program.Tap();
+            Host.Run(5);
+            Assert.NotNull(Find<RocketHead>());
+            Host.Run(0.5f);
+            Assert.Null(Find<RocketHead>());
+        }
     }
 
     [Fact]
