@@ -52,9 +52,12 @@ public class GuideController : MonoBehaviour, IEventSystemHandler {
             return;
         }
         bool multiTouch = Input.touchCount >= 2;
-        // Two or more touches, as in a pinch, never move the crosshair.
+        // Two or more touches, as in a pinch, never move the crosshair and end any auto-shoot.
         if (multiTouch) {
-            dragging = false;
+            if (dragging) {
+                dragging = false;
+                EndActionDragging();
+            }
         } else {
             if (Input.GetMouseButtonDown(0)) {
                 dragging = true;

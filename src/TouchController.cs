@@ -73,9 +73,12 @@ public class TouchController : MonoBehaviour, IEventSystemHandler {
             return;
         }
 
-        // Two or more touches end drag tracking.
+        // Two or more touches end drag tracking and its auto fire.
         if (Input.touchCount >= 2) { // Multiple Touch
-            dragging = false;
+            if (dragging) {
+                dragging = false;
+                EndActionDragging();
+            }
         } else if (Input.GetMouseButtonDown(0)) {
             dragging = true;
             touchDownTime = Time.time;
