@@ -109,6 +109,8 @@ public class ImagePumpingScaleAnimation : MonoBehaviour {
 
     public void StopAutoAnimation()
     {
+        if (autoAnimStarted)
+            gameObject.transform.localScale = new Vector3(originalScaleX, originalScaleY, originalScaleZ);
         autoAnimStarted = false;
     }
 }
