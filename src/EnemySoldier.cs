@@ -86,7 +86,9 @@ public class EnemySoldier : EnemyBehavior
         isNightMode = GameController.instance.isNightMode;
 
         crouched = false;
+        anim.SetBool("Crouch_b", false);
         shootStarted = false;
+        isWeaponSaved = false;
 
         ableToCrouchAndRepeatShootSection = false;
         crouchTimer = 0;
@@ -292,6 +294,7 @@ public class EnemySoldier : EnemyBehavior
             DeactivateParachute();
 
             isDead = true;
+            crouched = false;
             HideElements();
             PlayDieParticle();
             PlayDieSound();
@@ -438,6 +441,7 @@ public class EnemySoldier : EnemyBehavior
         if (isWeaponSaved)
         {
             enemyShoot.SetWeaponType(savedWeaponType);
+            anim.SetInteger("WeaponType_int", (int)Weapon.GetWeaponAnimationIndexOfType(savedWeaponType));
             isWeaponSaved = false;
         }
         

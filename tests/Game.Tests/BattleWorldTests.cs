@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -61,7 +62,7 @@ internal static class Play {
     }
 }
 
-/// <summary>Jobs 24-29 and 33: machines, air attack, bosses, civilians, barrels, hearts, ambient effects.</summary>
+/// <summary>Jobs 24-29 and 33: machines, air attack, bosses, civilians, barrels, hearts, ambient effects; and soldiers' spots, grenades and crouches.</summary>
 public class BattleWorldTests : GameTest {
     [Theory]
     [InlineData("Tank")]
@@ -331,5 +332,54 @@ public class BattleWorldTests : GameTest {
         Play.Shoot(middle);
         Assert.False(barrel.GetComponent<Renderer>().enabled);
         Assert.Equal(0, Host.ErrorCount);
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void MinigunSoldierWithAGrenade_ShowsItsWeaponAfterTheThrowOrBackWithAnRPG(bool killed) {
+        StartBattle(1, () => {
+            Play.Tough();
+            Hands.Spawner().spawnSetting.max_enemy_count_on_screen = 1;
+            foreach (EnemySpawnInfo info in Hands.Spawner().spawnInfos) {
+                info.movePathList[0].GetComponentInChildren<EnemyWayPoint>().gernadeThrow = true;
+            }
+        });
+        EnemySoldier soldier = null;
+        Program.WaitFor("a soldier with a grenade", () => (soldier = Find<EnemySoldier>()) != null && Program.Get<bool>(soldier, "isWeaponSaved"), 60);
+        WeaponType weapon = killed ? WeaponType.RPG : WeaponType.Minigun;
+        if (killed) {
+            Hands.Spawner().onlyRpgSoldier = true;
+            Play.Kill();
+            Program.WaitFor("the soldier to go", () => !soldier.gameObject.activeSelf, 2);
+            Program.WaitFor("the soldier back with an RPG", () => soldier.gameObject.activeSelf, 5);
+        }
+        Program.WaitFor("its attack to end", () => killed ? !soldier.gameObject.activeSelf : !Program.Get<bool>(soldier, "isWeaponSaved"), 20);
+        Assert.Equal(weapon, soldier.GetComponentInChildren<EnemySoldierShoot>().GetWeaponType());
+        Dictionary<string, int> ints = Program.Get<Dictionary<string, int>>(soldier.GetComponent<Animator>(), "m_Ints");
+        Assert.Equal((int)Weapon.GetWeaponAnimationIndexOfType(weapon), ints["WeaponType_int"]);
+    }
+
+    [Fact]
+    public void SoldierKilledAsItsCrouchEnds_NeitherChargesAgainNorComesBackCrouched() {
+        StartBattle(1, () => {
+            Play.Tough();
+            Hands.Spawner().spawnSetting.max_enemy_count_on_screen = 1;
+            foreach (EnemySpawnInfo info in Hands.Spawner().spawnInfos) {
+                info.movePathList[0].GetComponentInChildren<EnemyWayPoint>().crouchable = true;
+            }
+        });
+        EnemySoldier soldier = null;
+        Program.WaitFor("a crouching soldier", () => (soldier = Find<EnemySoldier>()) != null && Program.Get<bool>(soldier, "crouched"), 30);
+        Program.AimAt(soldier.GetComponentInChildren<EnemySoldierHead>().transform.position);
+        Program.WaitFor("the crouch's last half second", () => Program.Get<float>(soldier, "crouchTimer") < 0.5f, 3);
+        for (int i = 0; soldier.GetComponent<EnemyHealth>().GetCurrentHealth() > 0; i++) {
+            Assert.True(i < 5 && Program.Get<float>(soldier, "crouchTimer") > 0, "killed while crouched");
+            Program.Tap();
+        }
+        Host.Run(0.9f);
+        Assert.False(soldier.GetComponent<EnemyProgress>().attackTimeProgressImage.enabled, "the dead soldier's attack bar");
+        Program.WaitFor("the soldier back", () => soldier.gameObject.activeSelf && soldier.GetComponent<EnemyHealth>().GetCurrentHealth() > 0, 5);
+        Assert.False(Program.Get<Dictionary<string, bool>>(soldier.GetComponent<Animator>(), "m_Bools")["Crouch_b"], "back crouched");
     }
 }
