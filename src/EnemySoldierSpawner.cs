@@ -203,10 +203,9 @@ public class EnemySoldierSpawner : MonoBehaviour
                     EnemySoldier enemySoldier = Spawn(true, spawnInfo, WeaponType.Minigun, attackSetting, spawnIndex);
                     if (enemySoldier == null)
                     {
-                        // A failed spawn, at a point off camera, retries at once with another
-                        // random index. If every free point is off camera, this recursion never
-                        // ends.
-                        SpawnNextEnemy();
+                        // A failed spawn, at a point off camera, tries again after the next
+                        // interval, when a moving point may be in view.
+                        InvokeSpawn(0);
                         return;
                     }
                 }
@@ -229,7 +228,7 @@ public class EnemySoldierSpawner : MonoBehaviour
                     EnemySoldier enemySoldier = Spawn(false, spawnInfo, type, attackSetting, spawnIndex);
                     if (enemySoldier == null)
                     {
-                        SpawnNextEnemy();
+                        InvokeSpawn(0);
                         return;
                     }
                 }
@@ -421,7 +420,7 @@ public class EnemySoldierSpawner : MonoBehaviour
         }
         
         // Random.Range : min is inclusive in [min,max), underbound max is exclusive in [min, max)
-        int randIndex = Random.Range(0, spawnInfos.Length + 1);  // to use <=, add 1 to len
+        int randIndex = Random.Range(0, spawnInfos.Length);
         // if the index is exceeded
         if (randIndex >= spawnInfos.Length)
         {

@@ -334,6 +334,27 @@ public class BattleWorldTests : GameTest {
         Assert.Equal(0, Host.ErrorCount);
     }
 
+    [Fact]
+    public void SpawnPointsOnAMovingParentOutOfView_WaitUntilItComesIntoView() {
+        Transform truck = null;
+        StartBattle(1, () => {
+            Play.Tough();
+            truck = Host.Create("Truck").transform;
+            foreach (EnemySpawnInfo info in Hands.Spawner().spawnInfos) {
+                info.transform.SetParent(truck);
+                info.transformParent = truck;
+            }
+            truck.position = new Vector3(60, 0, 0);
+        });
+        Host.Run(3);
+        Assert.Null(Find<EnemySoldier>());
+        truck.position = Vector3.zero;
+        EnemySoldier soldier = null;
+        Program.WaitFor("a soldier from the truck", () => (soldier = Find<EnemySoldier>()) != null, 3);
+        Assert.Same(truck, soldier.transform.parent);
+        Assert.Equal(0, Host.ErrorCount);
+    }
+
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
