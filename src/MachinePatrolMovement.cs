@@ -28,14 +28,15 @@ public class MachinePatrolMovement : BaseBehavior
     public bool incluledOnScreen;
 
     /// <summary>
-    /// With no restore info, movement starts after a short random delay; restore info puts the
-    /// machine straight back mid-route with no delay and no moving sound.
+    /// With no restore info, or one saved before a route was chosen, movement starts after a short
+    /// random delay; restore info puts the machine straight back mid-route on the saved route with
+    /// no delay.
     /// </summary>
     public void Set(RestoreMachineInfo restoreInfo)
     {
         isDead = false;
 
-        if (restoreInfo == null)
+        if (restoreInfo == null || restoreInfo.restoreWayPoints == null)
         {
             CallStartMove();
         }
@@ -43,10 +44,12 @@ public class MachinePatrolMovement : BaseBehavior
         {
             transform.position = restoreInfo.restorePosition;
             transform.localRotation = Quaternion.Euler(restoreInfo.restoreRotation);
+            wayPoints = restoreInfo.restoreWayPoints;
             wayPointIndex = restoreInfo.restoreWaypointIndex;
 
             moving = true;
             currentSpeed = moveSpeed;
+            PlayMovingSound();
         }
     }
 
@@ -129,6 +132,7 @@ public class MachinePatrolMovement : BaseBehavior
     public virtual void OnMachineDeadMessage()
     {
         EndMove();
+        CancelInvoke();
 
         isDead = true;
     }
@@ -169,6 +173,7 @@ public class MachinePatrolMovement : BaseBehavior
         {
             moving = true;
             currentSpeed = moveSpeed;
+            PlayMovingSound();
         }
     }
 

@@ -161,6 +161,7 @@ public class MachineSpawner : MonoBehaviour {
 			MachinePatrolMovement machineMovement = machineBehavior.gameObject.GetComponent<MachinePatrolMovement> ();
 			if (machineMovement != null) {
 				restoreInfo.SetWayPointIndex (machineMovement.GetCurrentWaypointIndex ());
+				restoreInfo.restoreWayPoints = machineMovement.GetCurrentWaypoints ();
 			}
 			shouldRestoreMachineInfos.Add (restoreInfo);
 

@@ -4,6 +4,7 @@ public class RestoreMachineInfo
 {
     public bool restored;
     public int restoreWaypointIndex;
+    public MachineWayPoint[] restoreWayPoints;
     public int restoreHealth;
     public Vector3 restorePosition = Vector3.zero;
     public Vector3 restoreRotation = Vector3.zero;

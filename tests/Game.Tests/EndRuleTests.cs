@@ -192,4 +192,30 @@ public class EndRuleTests : GameTest {
         Revive(game);
         Assert.Equal(0, Host.ErrorCount);
     }
+
+    [Fact]
+    public void TankRestoredOnRevival_GoesOnAlongItsOwnRoute() {
+        Play.StartGameWithAdReady();
+        MachineSpawner spawner = null;
+        GameController game = StartBattle(1, () => {
+            Play.Tough();
+            Hands.NoSoldiers();
+            spawner = Scenes.AddTankBoss(2).machineSpawner;
+            spawner.wayPointHolderList = new MachineWayPointHolder[] { spawner.wayPointHolderList[0],
+                Scenes.MachinePath("TankRoute2", new Vector3(20, 0, 30), new Vector3(4, 0, 28), new Vector3(-4, 0, 28), new Vector3(-20, 0, 30)) };
+        });
+        Tank first = null;
+        Program.WaitFor("the first tank to stop and shoot", () => (first = Find<Tank>()) != null && first.GetComponent<MachineShootingSectionMovement>().inShootingArea, 20);
+        first.machineHealth.currentHealth = 20;
+        Play.Shoot(first.GetComponentInChildren<MachineWeakPoint>().transform.position);
+        Program.WaitFor("the first tank to go", () => !first.gameObject.activeSelf, 2);
+        Tank second = Find<Tank>();
+        Program.WaitFor("the second tank on its way", () => second.machinePatrolMovement.moving, 1);
+        MachineWayPoint[] route = second.machinePatrolMovement.GetCurrentWaypoints();
+        Find<Player>().CheckHitOrHidden(100000, false, false);
+        Play.WaitEnd("You are dead!");
+        Revive(game);
+        Assert.Same(route, Find<Tank>().machinePatrolMovement.GetCurrentWaypoints());
+        Assert.Equal(0, Host.ErrorCount);
+    }
 }
