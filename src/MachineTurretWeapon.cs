@@ -28,10 +28,10 @@ public class MachineTurretWeapon : MachineWeapon {
 
 	public override void Start () {
 		base.Start ();
-		// The turret only yaws, so aiming uses the target with height removed, while the barrel
-		// uses the full target position.
+		// The turret only yaws, so aiming uses the target at the turret's own height, while the
+		// barrel uses the full target position.
 		positionForWeaponTargetZeroY = positionForWeaponTarget;
-		positionForWeaponTargetZeroY.y = 0;
+		positionForWeaponTargetZeroY.y = turret.transform.position.y;
 		if (turret != null) {
 			turretOrgRotation = turret.transform.localRotation;
 		}
@@ -77,7 +77,8 @@ public class MachineTurretWeapon : MachineWeapon {
 		}
 
 		Quaternion targetRotation = Quaternion.LookRotation (positionForWeaponTarget - barrelHolder.transform.position);
-		LeanTween.rotateZ (barrelHolder, targetRotation.eulerAngles.z, 0.5f).setOnComplete (()=>{
+		// A look rotation has no roll: its pitch is the barrel's angle.
+		LeanTween.rotateZ (barrelHolder, targetRotation.eulerAngles.x, 0.5f).setOnComplete (()=>{
 			turretRotated = true;
 			barrelRotated = true;
 			fireIsReady = true;
@@ -202,17 +203,15 @@ public class MachineTurretWeapon : MachineWeapon {
 		fireIsReady = false;
 
 		if (objectFacingZDirection) {
-			// Quaternion x and z components are used here as Euler angles, which keeps those axes
-			// only when they are near zero.
-			turret.transform.localRotation = Quaternion.Euler (turret.transform.localRotation.x, turretHolderRotation, turret.transform.localRotation.z);
+			turret.transform.localRotation = Quaternion.Euler (turret.transform.localRotation.eulerAngles.x, turretHolderRotation, turret.transform.localRotation.eulerAngles.z);
 			if (barrelHolder != null) {
-				barrelHolder.transform.localRotation = Quaternion.Euler (barrelHolder.transform.localRotation.x, barrelHolder.transform.localRotation.y, barrelHolderRotation);
+				barrelHolder.transform.localRotation = Quaternion.Euler (barrelHolder.transform.localRotation.eulerAngles.x, barrelHolder.transform.localRotation.eulerAngles.y, barrelHolderRotation);
 			}
 		} else {
 			// Puts the weapon back into idle so the next PrepareStartShoot aims from scratch.
-			turret.transform.localRotation = Quaternion.Euler (turret.transform.localRotation.x, turretHolderRotation, turret.transform.localRotation.z);
+			turret.transform.localRotation = Quaternion.Euler (turret.transform.localRotation.eulerAngles.x, turretHolderRotation, turret.transform.localRotation.eulerAngles.z);
 			if (barrelHolder != null) {
-				barrelHolder.transform.localRotation = Quaternion.Euler (barrelHolder.transform.localRotation.x, turretHolderRotation, barrelHolder.transform.localRotation.z);
+				barrelHolder.transform.localRotation = Quaternion.Euler (barrelHolder.transform.localRotation.eulerAngles.x, turretHolderRotation, barrelHolder.transform.localRotation.eulerAngles.z);
 			}
 		}
 

@@ -403,4 +403,22 @@ public class BattleWorldTests : GameTest {
         Program.WaitFor("the soldier back", () => soldier.gameObject.activeSelf && soldier.GetComponent<EnemyHealth>().GetCurrentHealth() > 0, 5);
         Assert.False(Program.Get<Dictionary<string, bool>>(soldier.GetComponent<Animator>(), "m_Bools")["Crouch_b"], "back crouched");
     }
+
+    [Fact]
+    public void TurretTurnedByTween_TiltsItsBarrelToThePlayer() {
+        StartBattle(1, () => {
+            Play.Tough();
+            Hands.NoSoldiers();
+            Scenes.AddTurrets(new Vector3(-8, 4, 22)).spawnPrefab.GetComponentInChildren<MachineTurretWeapon>().objectFacingZDirection = true;
+        });
+        MachineTurretWeapon turret = null;
+        Program.WaitFor("the turret", () => (turret = Find<MachineTurretWeapon>()) != null, 2);
+        ParticleSystem gun = turret.GetComponent<MachineGunFire>().muzzleFlash;
+        Program.WaitFor("the turret to fire", () => gun.isPlaying, 25);
+        Transform barrel = turret.barrelHolder.transform;
+        Vector3 to = Find<Player>().GetPositionForEmeny().position - barrel.position;
+        float drop = (float)(Math.Atan2(-to.y, new Vector3(to.x, 0, to.z).magnitude) * 180 / Math.PI);
+        Assert.InRange(barrel.localRotation.eulerAngles.z, drop - 0.5f, drop + 0.5f);
+        Assert.Equal(0, Host.ErrorCount);
+    }
 }
