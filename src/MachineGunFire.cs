@@ -81,6 +81,8 @@ public class MachineGunFire : MachineFire
 
     public override void StopFire()
     {
+        // Drops the burst's pending end and hit checks, so a new Fire runs on its own.
+        CancelInvoke();
         StopShoot();
     }
 

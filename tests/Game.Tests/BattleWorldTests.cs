@@ -421,4 +421,22 @@ public class BattleWorldTests : GameTest {
         Assert.InRange(barrel.localRotation.eulerAngles.z, drop - 0.5f, drop + 0.5f);
         Assert.Equal(0, Host.ErrorCount);
     }
+
+    [Fact]
+    public void MachineGunFiredAgainAfterAStop_EndsOnceOnItsOwnTime() {
+        StartBattle(1, () => {
+            Play.Tough();
+            Hands.NoSoldiers();
+            Scenes.AddFixedWeapons(new Vector3(-8, 4, 22));
+        });
+        MachineGunFire gun = null;
+        Program.WaitFor("the fixed gun", () => (gun = Find<MachineGunFire>()) != null, 2);
+        int ends = 0;
+        gun.Fire(Vector3.zero, 80, () => ends++);
+        Host.Run(0.2f);
+        gun.StopFire();
+        gun.Fire(Vector3.zero, 80, () => ends++);
+        Host.Run(2.5f);
+        Assert.Equal(1, ends);
+    }
 }
