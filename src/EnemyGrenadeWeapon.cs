@@ -112,7 +112,9 @@ public class EnemyGrenadeWeapon : EnemyWeapon
     {
         if (onStopShootCallback != null)
         {
-            onStopShootCallback();
+            Action callBack = onStopShootCallback;
+            onStopShootCallback = null;
+            callBack();
         }
     }
 
@@ -124,7 +126,7 @@ public class EnemyGrenadeWeapon : EnemyWeapon
     public override void Resume()
     {
         paused = false;
-        // A stop or finish while paused is reported on resume instead.
+        // A stop while paused is reported on resume; a finish already reported is not.
         if (shootCount <= 0)
         {
             OnShootFinished();

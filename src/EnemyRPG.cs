@@ -106,7 +106,9 @@ public class EnemyRPG : EnemyWeapon {
 
 	protected override void OnShootFinished() {
 		if (onStopShootCallback != null) {
-			this.onStopShootCallback ();
+			Action callBack = onStopShootCallback;
+			this.onStopShootCallback = null;
+			callBack ();
 		}
 	}
 
