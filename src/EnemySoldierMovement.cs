@@ -256,7 +256,7 @@ public class EnemySoldierMovement : MonoBehaviour
         // The index moves past the current point before the soldier moves, so the next frame heads
         // for the next waypoint.
         EnemyWayPoint targetPoint = movePath.wayPoints[wayPointIndex];
-        EnemyWayPoint usePoint = movePath.wayPoints[wayPointIndex];
+        EnemyWayPoint usePoint = movePath.wayPoints[wayPointIndex + 1];
         MakeLookAtTargetPoint(usePoint.transform);
         wayPointIndex++;
         if (targetPoint.jump)

@@ -75,9 +75,8 @@ public class Grenade : MonoBehaviour {
         float dist = dir.magnitude;                 // get horizontal distance
         float a = angle * Mathf.Deg2Rad;            // convert angle to radians
         dir.y = dist * Mathf.Tan(a);                // set dir to the elevation angle
-        // Shifts the effective range by the height difference; the comment's "small" holds because
-        // large drops can make the value under the square root negative.
-        dist += h / Mathf.Tan(a);                   // correct for small height differences
+        // The level range of the same speed: d * d / (d - h / tan a), positive for any drop.
+        dist = dist * dist / (dist - h / Mathf.Tan(a));
 
         // calculate velocity
         float vel = Mathf.Sqrt(dist * Physics.gravity.magnitude / Mathf.Sin(2 * a));

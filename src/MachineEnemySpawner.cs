@@ -69,15 +69,14 @@ public class MachineEnemySpawner : MachineSpawner
                 enemy.Reuse(null);
 
                 machineObject.transform.position = position;
+                machineObject.transform.rotation = rotation;
                 return machineObject;
             }
         }
 
         Debug.Log("77777 ____________ Instantiate Machine ");
 
-        // A new instance starts with identity rotation, so the rotation argument is used on
-        // neither path.
-        machineObject = (GameObject)Instantiate(spawnPrefab, position, Quaternion.identity);
+        machineObject = (GameObject)Instantiate(spawnPrefab, position, rotation);
         machineObjectPool.Add(machineObject);
 
         return machineObject;

@@ -26,12 +26,12 @@ public class MachineShake : MonoBehaviour
     public void StartShake()
     {
         currentShakeAmount = SHAKE_AMOUNT;
+        yUpShakeFactor = 1;
     }
 
     public void StartShakeWithLimitUpMovement()
     {
         currentShakeAmount = SHAKE_AMOUNT;
-        // The factor is never reset, so later StartShake calls keep the limited upward move.
         yUpShakeFactor = 3;
     }
     

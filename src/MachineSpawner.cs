@@ -103,12 +103,13 @@ public class MachineSpawner : MonoBehaviour {
 	protected virtual GameObject GetMachineObjectFromPool (Vector3 position, Quaternion rotation) {
 		GameObject spawnMachine = null;
 		for (int i = 0; i < machineObjectPool.Count; i++) {
-			// Inactive objects are free for reuse, and a reused object keeps its previous rotation
-			// because only its position is reset.
+			// Inactive objects are free for reuse, and a reused object is put at the spawn position
+			// and rotation as a new one is.
 			if (machineObjectPool [i].activeSelf == false) {
 				spawnMachine = machineObjectPool [i];
 				spawnMachine.SetActive (true);
 				spawnMachine.transform.position = position;
+				spawnMachine.transform.rotation = rotation;
 				return spawnMachine;
 			}
 		}
