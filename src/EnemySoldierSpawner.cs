@@ -421,11 +421,6 @@ public class EnemySoldierSpawner : MonoBehaviour
         
         // Random.Range : min is inclusive in [min,max), underbound max is exclusive in [min, max)
         int randIndex = Random.Range(0, spawnInfos.Length);
-        // if the index is exceeded
-        if (randIndex >= spawnInfos.Length)
-        {
-            randIndex = spawnInfos.Length - 1;
-        }
 
         // check if position is empty 
         if (occupiedPositionList.Contains(randIndex))
