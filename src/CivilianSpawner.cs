@@ -132,7 +132,7 @@ public class CivilianSpawner : MonoBehaviour
             }
         }
         Debug.Log("555 ###______ instantiate civilian object");
-        returnObject = Instantiate(spawnPrefab, position, Quaternion.identity) as GameObject;
+        returnObject = Instantiate(spawnPrefab, position, Quaternion.identity);
         civilianObjectPool.Add(returnObject);
         return returnObject;
     }

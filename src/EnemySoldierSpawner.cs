@@ -334,11 +334,11 @@ public class EnemySoldierSpawner : MonoBehaviour
         if (isCyborg)
         {
             // A fresh instance is not sent through Reuse, unlike pooled ones.
-            enemySoldier = Instantiate(cyborbPrefab, position, Quaternion.identity) as GameObject;
+            enemySoldier = Instantiate(cyborbPrefab, position, Quaternion.identity);
         }
         else
         {
-            enemySoldier = Instantiate(spawnPrefab, position, Quaternion.identity) as GameObject;
+            enemySoldier = Instantiate(spawnPrefab, position, Quaternion.identity);
         }
         enemyObjectPool.Add(enemySoldier);
 
@@ -361,7 +361,7 @@ public class EnemySoldierSpawner : MonoBehaviour
         }
 
         Debug.Log("2222 ************* instantiate parachute object");
-        parachute = Instantiate(parachutePrefab, position, Quaternion.identity) as GameObject;
+        parachute = Instantiate(parachutePrefab, position, Quaternion.identity);
         parachuteObjectPool.Add(parachute);
 
         return parachute;

@@ -60,7 +60,7 @@ public class MachineDamage : MonoBehaviour
         {
             // The local position of the spawn point is passed as a world position; it becomes
             // local only when the parent is set with worldPositionStays false.
-            damage = (ParticleSystem)Instantiate(damageParticle, spawnInfo.localPosition, spawnInfo.rotation);
+            damage = Instantiate(damageParticle, spawnInfo.localPosition, spawnInfo.rotation);
             effectDic.Add(index, damage);
         }
 

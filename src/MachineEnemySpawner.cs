@@ -76,7 +76,7 @@ public class MachineEnemySpawner : MachineSpawner
 
         Debug.Log("77777 ____________ Instantiate Machine ");
 
-        machineObject = (GameObject)Instantiate(spawnPrefab, position, rotation);
+        machineObject = Instantiate(spawnPrefab, position, rotation);
         machineObjectPool.Add(machineObject);
 
         return machineObject;

@@ -115,7 +115,7 @@ public class MachineSpawner : MonoBehaviour {
 		}
 		Debug.Log ("77777 ____________ Instantiate Machine ");
 		// The pool only grows, and new objects are added at the spawn rotation.
-		spawnMachine = (GameObject)Instantiate (spawnPrefab, position, rotation);
+		spawnMachine = Instantiate (spawnPrefab, position, rotation);
 		machineObjectPool.Add (spawnMachine);
 		return spawnMachine;
 	}
