@@ -15,8 +15,8 @@ public class BezierCurve : MonoBehaviour {
             Vector3 p2 = points[i + 2];
             for (int j = 1; j < curvature; j++) {
                 float t = (float)j / curvature;
-                var pixel = CalculateQuadraticBezierPoint(t, p0, p1, p2);
-                curvedPoints.Add(pixel);
+                var point = CalculateQuadraticBezierPoint(t, p0, p1, p2);
+                curvedPoints.Add(point);
             }
         }
 
@@ -25,13 +25,13 @@ public class BezierCurve : MonoBehaviour {
 
     public static Vector3 CalculateQuadraticBezierPoint(float t, Vector3 p0, Vector3 p1, Vector3 p2) {
         float u = 1 - t;
-        // Despite the names, this holds t² and uCube holds u², giving u²·p0 + 2ut·p1 + t²·p2.
-        float uSquare = t * t;
-        float uCube = u * u;
+        // Gives u²·p0 + 2ut·p1 + t²·p2.
+        float tSquare = t * t;
+        float uSquare = u * u;
 
-        Vector3 p = uCube * p0;
+        Vector3 p = uSquare * p0;
         p += 2 * u * t * p1;
-        p += uSquare * p2;
+        p += tSquare * p2;
 
         return p;
     }
