@@ -255,11 +255,11 @@ public class EnemySoldierMovement : MonoBehaviour
     {
         // The index moves past the current point before the soldier moves, so the next frame heads
         // for the next waypoint.
-        EnemyWayPoint targetPoint = movePath.wayPoints[wayPointIndex];
-        EnemyWayPoint usePoint = movePath.wayPoints[wayPointIndex + 1];
-        MakeLookAtTargetPoint(usePoint.transform);
+        EnemyWayPoint currentPoint = movePath.wayPoints[wayPointIndex];
+        EnemyWayPoint nextPoint = movePath.wayPoints[wayPointIndex + 1];
+        MakeLookAtTargetPoint(nextPoint.transform);
         wayPointIndex++;
-        if (targetPoint.jump)
+        if (currentPoint.jump)
         {
             Jump();
         }
@@ -268,7 +268,7 @@ public class EnemySoldierMovement : MonoBehaviour
             Run(true);
         }
 
-            return true;
+        return true;
     }
 
     public void TeleportToRandomPoint(bool startShoot)
@@ -382,7 +382,7 @@ public class EnemySoldierMovement : MonoBehaviour
 
     void UpdateRunningMovement()
     {
-                // Move the player in the direction of the target without reaching the target
+        // Move the player in the direction of the target without reaching the target
         EnemyWayPoint usePoint = movePath.wayPoints[wayPointIndex];
 
         Vector3 targetPosition = usePoint.transform.position;
@@ -402,9 +402,7 @@ public class EnemySoldierMovement : MonoBehaviour
         // Move the player in the direction of the target without reaching the target
         EnemyWayPoint useWayPoint = movePath.wayPoints[wayPointIndex];
 
-        Vector3 targetPosition = Vector3.MoveTowards(transform.position, useWayPoint.transform.position, runSpeed * Time.deltaTime);
-
-        Vector3 newPosition = targetPosition;
+        Vector3 newPosition = Vector3.MoveTowards(transform.position, useWayPoint.transform.position, runSpeed * Time.deltaTime);
         newPosition.y = currentTransformY + verticalVelocity;
         transform.position = newPosition;
     }
