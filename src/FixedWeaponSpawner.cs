@@ -34,11 +34,11 @@ public class FixedWeaponSpawner : BaseBehavior
     {
         SpawnAllFixedWeaponIfNeed();
 
-        foreach (GameObject fixedweapon in fixedWeaponObjectPool)
+        foreach (GameObject fixedWeaponObject in fixedWeaponObjectPool)
         {
-            fixedweapon.SetActive(true);
+            fixedWeaponObject.SetActive(true);
 
-            FixedWeapon fixedWeapon = fixedweapon.GetComponent<FixedWeapon>();
+            FixedWeapon fixedWeapon = fixedWeaponObject.GetComponent<FixedWeapon>();
             // A null restore info gives a full reset to base health at the original spawn point.
             fixedWeapon.Set(null);
         }

@@ -122,9 +122,9 @@ public class MachineSpawner : MonoBehaviour {
 
 
 	protected void SetWayPointIfneed (GameObject machineObject) {
-		EnemySoldierMovement isEnemySoldier = machineObject.GetComponent<EnemySoldierMovement> ();
-		if (isEnemySoldier != null) {
-			isEnemySoldier.SetMovePath (wayPointHolder);
+		EnemySoldierMovement soldierMovement = machineObject.GetComponent<EnemySoldierMovement> ();
+		if (soldierMovement != null) {
+			soldierMovement.SetMovePath (wayPointHolder);
 		}
 	}
 

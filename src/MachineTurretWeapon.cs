@@ -152,8 +152,8 @@ public class MachineTurretWeapon : MachineWeapon {
 
 			// Euler angles wrap at 360, so 359.8 against 0.1 gives a difference near 360 and does
 			// not count as aligned.
-			float diffRotationZ = turret.transform.rotation.eulerAngles.y - targetRotation.eulerAngles.y;
-			if (Mathf.Abs (diffRotationZ) < 0.5F) {
+			float diffRotationY = turret.transform.rotation.eulerAngles.y - targetRotation.eulerAngles.y;
+			if (Mathf.Abs (diffRotationY) < 0.5F) {
 				turretRotated = true;
 			}
 		} else if (barrelRotated == false) {
