@@ -35,7 +35,7 @@ public class HelicopterMovement : MonoBehaviour
     /// <summary>
     /// The extra 180 degree yaw after LookAt turns the model around so its front faces the player.
     /// </summary>
-    private Vector3 tempVec = new Vector3(0, 180, 0);
+    private Vector3 turnAroundAngles = new Vector3(0, 180, 0);
     private Vector3 tempVec1, tempVec2;
 
     void Awake()
@@ -135,7 +135,7 @@ public class HelicopterMovement : MonoBehaviour
     public void LookPlayer()
     {
         transform.LookAt(player.transform);
-        transform.Rotate(tempVec);
+        transform.Rotate(turnAroundAngles);
     }
 	
     public void LimitHorizontalPosition()

@@ -339,9 +339,9 @@ public class MachinePatrolMovement : BaseBehavior
                 transform.position = wayPoints[0].transform.position;
             }
 
-            float tempTime = Random.Range(START_AGAIN_IDLE_MIN_TIME, START_AGAIN_IDLE_MAX_TIME);
+            float waitSec = Random.Range(START_AGAIN_IDLE_MIN_TIME, START_AGAIN_IDLE_MAX_TIME);
 
-            Invoke("StartMoveAgain", tempTime);
+            Invoke("StartMoveAgain", waitSec);
             
         }
     }

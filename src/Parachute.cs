@@ -16,7 +16,7 @@ public class Parachute : BaseBehavior
     float landingPositionY;
     Quaternion qStart;
     Quaternion qEnd;
-    float startTime;
+    float pendulumTime;
     float distanceToLanding;
     float prepareToLandDistance = 4.0f;
     float initialYPos;
@@ -151,10 +151,10 @@ public class Parachute : BaseBehavior
             SetRandomValue();
         }
 
-        startTime += Time.deltaTime;
+        pendulumTime += Time.deltaTime;
         // The sine is mapped to 0..1 to swing between the two angles. One full swing takes 2π/2.5,
         // about 2.5 s.
-        transform.rotation = Quaternion.Lerp(qStart, qEnd, (Mathf.Sin(startTime * pendulumSpeed) + 1) / 2);
+        transform.rotation = Quaternion.Lerp(qStart, qEnd, (Mathf.Sin(pendulumTime * pendulumSpeed) + 1) / 2);
     }
 
     void Land()
