@@ -11,7 +11,7 @@ public class EnemySoldier : EnemyBehavior
 {
     public static int DEFAULT_HEALTH = 40;
 
-    public int BASE_HEALTH = 40;
+    public int BASE_HEALTH = DEFAULT_HEALTH;
 
     public EnemyAppearance normalAppearance;
     public EnemyAppearance rocketAppearance;
