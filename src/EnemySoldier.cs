@@ -543,7 +543,7 @@ public class EnemySoldier : EnemyBehavior
         anim.SetBool("Crouch_b", true);
 
         // Crouch lasts 2 to 3 seconds; Update stands up and reloads when it runs out.
-        crouchTimer = Random.Range(MIN_CROUCH_TIME, MAX_CROUCH_TIME); ;
+        crouchTimer = Random.Range(MIN_CROUCH_TIME, MAX_CROUCH_TIME);
         crouched = true;
     }
 
