@@ -86,7 +86,7 @@ public class EnemyProgress : MonoBehaviour {
                 // Stopped and hidden before the callback, so a callback that calls StartProgress
                 // is not overwritten.
                 progressStarted = false;
-                attackTimeProgressImage.enabled = (false);
+                attackTimeProgressImage.enabled = false;
 			
 				if (onProgressEndCallback != null) {
 					onProgressEndCallback();

@@ -84,7 +84,7 @@ public class Grenade : MonoBehaviour {
     }
 
     public virtual void OnTriggerEnter(Collider other) {
-        if (!destroyed && (other.gameObject) != null) {
+        if (!destroyed && other.gameObject != null) {
             CheckHit(other.gameObject);
         }
     }
