@@ -33,7 +33,7 @@ public class PickupManager : BaseBehavior
         // after Awake does not add objects.
         for (int i = 0; i < maxCountOnScreen; ++i)
         {
-            GameObject item = (GameObject)Instantiate(spawnPrefab, Vector3.zero, Quaternion.identity);
+            GameObject item = Instantiate(spawnPrefab, Vector3.zero, Quaternion.identity);
             item.SetActive(false);
             pickupObjectPool.Add(item);
         }
@@ -186,7 +186,7 @@ public class PickupManager : BaseBehavior
     {
         if (pickupAction is StarPickupAction)
         {
-           return  ((StarPickupAction)pickupAction).HasEnoughPickupPoint(point);
+           return pickupAction.HasEnoughPickupPoint(point);
         }
         return false;
     }

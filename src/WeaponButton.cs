@@ -114,7 +114,7 @@ public class WeaponButton : UIControl, IPointerClickHandler
         if (remainImage != null)
         {
             // Fraction of a full load: 10 of 20 gives 0.5. MAX_LOAD_COUNT must be above 0.
-            float ratio = (float)remainBulletCount/(float) MAX_LOAD_COUNT;
+            float ratio = (float)remainBulletCount / MAX_LOAD_COUNT;
             
             remainImage.transform.localScale = new Vector3(1, ratio, 1);
             if(remainImageInCrosshair!= null)
