@@ -69,12 +69,12 @@ public class GuideController : MonoBehaviour, IEventSystemHandler {
                     dragging = false;
                     EndActionDragging();
                 }
-                Vector3 secondTouchPosition = Input.mousePosition;
+                Vector3 touchUpPosition = Input.mousePosition;
                 // A tap is a release within 0.3 s of the press that moved less than 20 px on each
                 // axis.
                 bool taped = Time.time - touchDownTime < tapTimeThreshold
-                    && Mathf.Abs(secondTouchPosition.x - touchDownPosition.x) < swipeThreshold
-                    && Mathf.Abs(secondTouchPosition.y - touchDownPosition.y) < swipeThreshold;
+                    && Mathf.Abs(touchUpPosition.x - touchDownPosition.x) < swipeThreshold
+                    && Mathf.Abs(touchUpPosition.y - touchDownPosition.y) < swipeThreshold;
                 if (taped) {
                     ActionTapping();
                 }
