@@ -49,7 +49,7 @@ public class StarCoinSpendAnimation : MonoBehaviour
 
 	private void FlyNewStarCoinToTargetPosition()
     {
-        GameObject      starCoin            = Instantiate(starCoinImagePrefab, transform.position, transform.rotation) as GameObject;
+        GameObject      starCoin            = Instantiate(starCoinImagePrefab, transform.position, transform.rotation);
         RectTransform   starCoinRectTrans   = starCoin.GetComponent<RectTransform>();
 
         // Coins are scaled down to 0.2 before being parented to the container.
